@@ -1,0 +1,820 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Collections;
+
+namespace BrilaTix
+{
+    public class Shell : global::System.IDisposable
+    {
+        private string name;
+        private string description;
+        private double baseCaliber;
+        private SHELL_TYPE shellType;
+        private Layer root;
+        private ArrayList informationList;
+        private Bitmap snapshot;
+
+        public string Name
+        {
+            get
+            {
+                return this.name;
+            }
+            set
+            {
+                this.name = value;
+            }
+        }
+
+        public string Description
+        {
+            get
+            {
+                return this.description;
+            }
+            set
+            {
+                this.description = value;
+            }
+        }
+
+        public double BaseCaliber
+        {
+            get
+            {
+                return this.baseCaliber;
+            }
+            set
+            {
+                this.baseCaliber = value;
+            }
+        }
+
+        public int ShellType
+        {
+            get
+            {
+                return (int)this.shellType;
+            }
+            set
+            {
+                this.shellType = (SHELL_TYPE)value;
+            }
+        }
+
+        private int GetMaxID(Layer scan, int curValue)
+        {
+            if (scan != null)
+            {
+                int temp;
+				int ID = scan.ID;
+                if (ID > curValue)
+                {
+                    curValue = ID;
+                }
+                {for (int i = 0; i < scan.childrenList.Count; i++)
+                {
+                    Layer child = (scan.childrenList[i]) as Layer;
+                    temp = GetMaxID(child, curValue);
+                    if (temp > curValue)
+                    {
+                        curValue = temp;
+                    }
+                }
+				}
+            }
+            return curValue;
+        }
+
+        private int AddLayer_P(Layer scan, int fatherID, Layer layer)
+		{
+            if (scan != null)
+            {
+                int counter;
+                Layer child;
+                if (scan.ID == fatherID)
+                {
+                    layer = RecursiveCopyLayer(layer);
+                    int curValue = GetMaxID(root, 0) + 1;
+                    AdjustLayerID(layer, ref curValue);
+                    scan.childrenList.Add(layer);
+                    return layer.ID;
+                }
+                else
+                {{for (int i = 0; i < scan.childrenList.Count; i++)
+                    {
+                        child = (scan.childrenList[i]) as Layer;
+                        counter = AddLayer_P(child, fatherID, layer);
+                        if (counter != -1)
+                        {
+                            return counter;
+                        }
+                    }
+					}
+                    return -1;
+                }
+            }
+            return -1;
+        }
+
+        private int NewLayer_P(Layer scan, int fatherID, int type)
+		{
+            if (scan != null)
+            {
+                int newID;
+                if (scan.ID == fatherID)
+                {
+                    newID = GetMaxID(root, 0) + 1;
+                    switch (type)
+                    {
+                        case 1:
+                            // star layer
+                            scan.childrenList.Add(new StarLayer(newID));
+                            break;
+                        case 2:
+                            // shell layer
+                            scan.childrenList.Add(new ShellLayer(newID));
+                            break;
+                        case 3:
+                            // delay layer
+                            scan.childrenList.Add(new DelayLayer(newID));
+                            break;
+                        case 4:
+                            // behavior layer
+                            scan.childrenList.Add(new BehaviorLayer(newID));
+                            break;
+                        case 5:
+                            // sound layer
+                            scan.childrenList.Add(new SoundLayer(newID));
+                            break;
+                        case 6:
+							//不重複層
+                            scan.childrenList.Add(new RepeatLayer(newID));
+                            break;
+                        case 7:
+							//特定點分布層
+                            scan.childrenList.Add(new PatternLayer(newID));
+                            break;
+                        case 8:
+							//Sphere層
+                            scan.childrenList.Add(new SphereLayer(newID));
+                            break;
+                        case 9:
+							//Plane層
+                            scan.childrenList.Add(new PlaneLayer(newID));
+                            break;
+						case 10:
+							//Magnet層
+                            scan.childrenList.Add(new MagnetLayer(newID));
+                            break;
+                        default:
+                            break;
+                    }
+                    return newID;
+                }
+                else
+                {
+                    int counter;
+                    {for (int i = 0; i < scan.childrenList.Count; i++)
+                    {
+                        Layer child = (scan.childrenList[i]) as Layer;
+                        counter = NewLayer_P(child, fatherID, type);
+                        if (counter != -1)
+                        {
+                            return counter;
+                        }
+                    }
+					}
+                }
+            }
+            return -1;
+        }
+
+        private bool DeleteLayer_P(Layer scan, int ID)
+        {
+            if (scan != null)
+            {
+                {for (int i = 0; i < scan.childrenList.Count; i++)
+                {
+                    if ((scan.childrenList[i] as Layer).ID == ID)
+                    {
+                        scan.childrenList.RemoveAt(i);
+                        return true;
+                    }
+                }
+				}
+                {for (int i = 0; i < scan.childrenList.Count; i++)
+                {
+                    Layer child = (scan.childrenList[i]) as Layer;
+                    if (DeleteLayer_P(child, ID) == true)
+                    {
+                        return true;
+                    }
+                }
+				}
+            }
+            return false;
+        }
+
+        private Layer GetLayer_P(Layer scan, int ID)
+		{
+            if (scan != null)
+            {
+                if (scan.ID == ID)
+                {
+                    return scan;
+                }
+                else
+                {
+					{for (int i = 0; i < scan.childrenList.Count; i++)
+                    {
+                        Layer child = (scan.childrenList[i]) as Layer;
+                        Layer target = GetLayer_P(child, ID);
+                        if (target != null)
+                        {
+                            return target;
+                        }
+                    }
+					}
+                }
+            }
+            return null;
+        }
+
+        private Layer GetFatherLayer_P(Layer scan, int ID)
+        {
+            if (scan != null)
+            {
+                {for (int i = 0; i < scan.childrenList.Count; i++)
+                {
+                    if ((scan.childrenList[i] as Layer).ID == ID)
+                    {
+                        return scan;
+                    }
+                }
+				}
+                {for (int i = 0; i < scan.childrenList.Count; i++)
+                {
+                    Layer child = (scan.childrenList[i]) as Layer;
+                    Layer target = GetFatherLayer_P(child, ID);
+                    if (target != null)
+                    {
+                        return target;
+                    }
+                }
+				}
+            }
+            return null;
+        }
+
+        private void AdjustLayerID(Layer scan, ref int currentID)
+        {
+			int layerID = scan.ID;
+            if (GetLayer_P(root, layerID) != null)
+            {
+                scan.ID = currentID;
+                currentID = currentID + 1;
+            }
+            {for (int i = 0; i < scan.childrenList.Count; i++)
+            {
+                AdjustLayerID(scan.childrenList[i] as Layer, ref currentID);
+            }
+			}
+        }
+
+        private Layer RecursiveCopyLayer(Layer layer)
+        {
+            switch (layer.type)
+            {
+                case 0:		// root layer
+                    {Layer newLayer = new Layer();
+                    newLayer.ID = layer.ID;
+                    newLayer.name = layer.name;
+                    newLayer.type = layer.type;
+					{for (int i = 0; i < layer.childrenList.Count; i++)
+                    {
+                        newLayer.childrenList.Add(RecursiveCopyLayer(layer.childrenList[i] as Layer));
+                    }
+					}
+                    return newLayer;
+                    }
+                case 1:		// star layer
+                    {StarLayer starLayer = layer as StarLayer;
+                    StarLayer newStarLayer = new StarLayer();
+					newStarLayer.ID = starLayer.ID;
+					newStarLayer.name = starLayer.name;
+                    newStarLayer.type = starLayer.type;
+                    newStarLayer.CopyLayer(layer);
+					{for (int i = 0; i < layer.childrenList.Count; i++)
+                    {
+                        newStarLayer.childrenList.Add(RecursiveCopyLayer(starLayer.childrenList[i] as Layer));
+                    }
+					}
+                    return newStarLayer;
+                    }
+                case 2:		// shell layer
+                    {ShellLayer shellLayer = layer as ShellLayer;
+                    ShellLayer newShellLayer = new ShellLayer();
+                    newShellLayer.ID = shellLayer.ID;
+                    newShellLayer.name = shellLayer.name;
+                    newShellLayer.type = shellLayer.type;
+                    newShellLayer.CopyLayer(layer);
+					{for (int i = 0; i < layer.childrenList.Count; i++)
+                    {
+                        newShellLayer.childrenList.Add(RecursiveCopyLayer(shellLayer.childrenList[i] as Layer));
+                    }
+					}
+                    return newShellLayer;
+                    }
+                case 3:		// delay layer
+                    {DelayLayer delayLayer = layer as DelayLayer;
+                    DelayLayer newDelayLayer = new DelayLayer();
+                    newDelayLayer.ID = delayLayer.ID;
+                    newDelayLayer.name = delayLayer.name;
+                    newDelayLayer.type = delayLayer.type;
+                    newDelayLayer.CopyLayer(layer);
+					{for (int i = 0; i < layer.childrenList.Count; i++)
+                    {
+                        newDelayLayer.childrenList.Add(RecursiveCopyLayer(delayLayer.childrenList[i] as Layer));
+                    }
+					}
+                    return newDelayLayer;
+                    }
+                case 4:		// behavior layer
+                    {BehaviorLayer behaviorLayer = layer as BehaviorLayer;
+                    BehaviorLayer newBehaviorLayer = new BehaviorLayer();
+                    newBehaviorLayer.ID = behaviorLayer.ID;
+                    newBehaviorLayer.name = behaviorLayer.name;
+                    newBehaviorLayer.type = behaviorLayer.type;
+                    newBehaviorLayer.CopyLayer(layer);
+					{for (int i = 0; i < layer.childrenList.Count; i++)
+                    {
+                        newBehaviorLayer.childrenList.Add(RecursiveCopyLayer(behaviorLayer.childrenList[i] as Layer));
+                    }
+					}
+                    return newBehaviorLayer;
+                    }
+                case 5:		// sound layer
+                    {SoundLayer soundLayer = layer as SoundLayer;
+                    SoundLayer newSoundLayer = new SoundLayer();
+                    newSoundLayer.ID = soundLayer.ID;
+                    newSoundLayer.name = soundLayer.name;
+                    newSoundLayer.type = soundLayer.type;
+                    newSoundLayer.CopyLayer(layer);
+					{for (int i = 0; i < layer.childrenList.Count; i++)
+                    {
+                        newSoundLayer.childrenList.Add(RecursiveCopyLayer(soundLayer.childrenList[i] as Layer));
+                    }
+					}
+                    return newSoundLayer;
+                    }
+                case 6:		// repeat layer
+					{RepeatLayer repeatLayer = layer as RepeatLayer;
+                    RepeatLayer newRepeatLayer = new RepeatLayer();
+                    newRepeatLayer.ID = repeatLayer.ID;
+                    newRepeatLayer.name = repeatLayer.name;
+                    newRepeatLayer.type = repeatLayer.type;
+                    newRepeatLayer.CopyLayer(layer);
+					{for (int i = 0; i < layer.childrenList.Count; i++)
+                    {
+                        newRepeatLayer.childrenList.Add(RecursiveCopyLayer(repeatLayer.childrenList[i] as Layer));
+                    }
+					}
+                    return newRepeatLayer;
+                    }
+                case 7:		// pattern layer
+					{PatternLayer PatternLayer = layer as PatternLayer;
+                    PatternLayer newPatternLayer = new PatternLayer();
+                    newPatternLayer.ID = PatternLayer.ID;
+                    newPatternLayer.name = PatternLayer.name;
+                    newPatternLayer.type = PatternLayer.type;
+                    newPatternLayer.CopyLayer(layer);
+					{for (int i = 0; i < layer.childrenList.Count; i++)
+                    {
+                        newPatternLayer.childrenList.Add(RecursiveCopyLayer(PatternLayer.childrenList[i] as Layer));
+                    }
+					}
+                    return newPatternLayer;
+                    }
+                case 8:		// sphere layer
+                    {SphereLayer starLayer = layer as SphereLayer;
+                    SphereLayer newStarLayer = new SphereLayer();
+					newStarLayer.ID = starLayer.ID;
+					newStarLayer.name = starLayer.name;
+                    newStarLayer.type = starLayer.type;
+                    newStarLayer.CopyLayer(layer);
+					{for (int i = 0; i < layer.childrenList.Count; i++)
+                    {
+                        newStarLayer.childrenList.Add(RecursiveCopyLayer(starLayer.childrenList[i] as Layer));
+                    }
+					}
+                    return newStarLayer;
+                    }
+                case 9:		// plane layer
+                    {PlaneLayer starLayer = layer as PlaneLayer;
+                    PlaneLayer newStarLayer = new PlaneLayer();
+					newStarLayer.ID = starLayer.ID;
+					newStarLayer.name = starLayer.name;
+                    newStarLayer.type = starLayer.type;
+                    newStarLayer.CopyLayer(layer);
+					{for (int i = 0; i < layer.childrenList.Count; i++)
+                    {
+                        newStarLayer.childrenList.Add(RecursiveCopyLayer(starLayer.childrenList[i] as Layer));
+                    }
+					}
+                    return newStarLayer;
+                    }
+				case 10:		// magnet layer
+                    {MagnetLayer starLayer = layer as MagnetLayer;
+                    MagnetLayer newStarLayer = new MagnetLayer();
+					newStarLayer.ID = starLayer.ID;
+					newStarLayer.name = starLayer.name;
+                    newStarLayer.type = starLayer.type;
+                    newStarLayer.CopyLayer(layer);
+					{for (int i = 0; i < layer.childrenList.Count; i++)
+                    {
+                        newStarLayer.childrenList.Add(RecursiveCopyLayer(starLayer.childrenList[i] as Layer));
+                    }
+					}
+                    return newStarLayer;
+                    }
+                default:
+                    return null;
+            }
+        }
+
+        public Shell()
+        {
+			this.name = "";
+			this.description = "";
+			this.shellType = SHELL_TYPE.AERIAL;
+			this.baseCaliber = 100;
+			Layer temp =  new Layer();
+            this.root = temp;
+			temp.type = 0;
+			this.root.name = "root";
+			this.root.ID = 0;
+			this.informationList = new ArrayList();
+			this.SetInformationValue("Color0", "16777215");
+			this.snapshot = null;
+        }
+
+        public int AddLayer(int fatherID, Layer layer)
+        {
+            return AddLayer_P(root, fatherID, layer);
+        }
+
+        public int NewLayer(int fatherID, int type)
+        {
+            return NewLayer_P(root, fatherID, type);
+        }
+
+        public bool DeleteLayer(int ID)
+        {
+            return DeleteLayer_P(root, ID);
+        }
+
+        public Layer GetLayer(int ID)
+        {
+            return GetLayer_P(root, ID);
+        }
+
+        public Layer GetFatherLayer(int ID)
+        {
+            return GetFatherLayer_P(root, ID);
+        }
+
+        public bool SetLayer(int ID, Layer layer)
+        {
+            Layer found = GetLayer_P(root, ID);
+            if (found != null && found.type == layer.type)
+            {
+                found.CopyLayer(layer);
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        }
+
+        public bool MoveLayer(int sourceID, int destID)
+        {
+            Layer fatherLayer = GetFatherLayer_P(root, sourceID);
+            Layer sourceLayer = GetLayer_P(root, sourceID);
+            if (sourceLayer != null && fatherLayer != null)
+            {
+                Layer destLayer = GetLayer_P(root, destID);
+                if (destLayer != null)
+                {
+                    destLayer.childrenList.Add(sourceLayer);
+                    fatherLayer.childrenList.Remove(sourceLayer);
+                }
+            }
+            return false;
+        }
+
+        public void SetInformationValue(string name, string value)
+        {
+			UserInformation information;
+            int counter;
+			int count = this.informationList.Count;
+			for (counter = 0;counter < count;counter++)
+            {
+				information = this.informationList[counter] as UserInformation;
+                if (string.Compare(information.name, name) == 0)
+                {
+					information.value = value;
+                    return;
+                }
+            }
+			information = new UserInformation();
+			information.name = name;
+			information.value = value;
+			this.informationList.Add(information);
+        }
+
+        public string GetInformationValue(int index)
+        {
+			UserInformation retVal;
+			retVal = this.informationList[index] as UserInformation;
+			return retVal.value;
+        }
+
+        public string GetInformationValue(string name)
+        {
+            int counter;
+            int count = this.informationList.Count;
+            for (counter = 0; counter < count; counter++)
+            {
+                UserInformation temp = this.informationList[counter] as UserInformation;
+                if (string.Compare(temp.name, name) == 0)
+                {
+                    return temp.value;
+                }
+            }
+            return "";
+        }
+
+        public string GetInformationName(int index)
+        {
+			UserInformation retVal;
+			retVal = this.informationList[index] as UserInformation;
+			return retVal.name;
+        }
+
+        public int GetInformationCount()
+        {
+            return this.informationList.Count;
+        }
+
+        public void ClearInformationList()
+        {
+            this.informationList.Clear();
+        }
+
+        public Shell CloneShell()
+        {
+            Shell newShell = new Shell();
+            newShell.name = this.name;
+            newShell.description = this.description;
+            newShell.baseCaliber = this.baseCaliber;
+            newShell.shellType = this.shellType;
+            int counter;
+            int count = this.informationList.Count;
+            for (counter = 0; counter < count; counter++)
+            {
+                UserInformation information = this.informationList[counter] as UserInformation;
+                newShell.SetInformationValue(information.name, information.value);
+            }
+            newShell.root = RecursiveCopyLayer(root);
+            newShell.snapshot = this.snapshot;
+            return newShell;
+        }
+
+        public Bitmap GetSnapshot()
+        {
+            return this.snapshot;
+        }
+
+        public void SetSnapshot(Bitmap bmp)
+        {
+            this.snapshot = bmp;
+        }
+
+        public String GetTestingColorString()
+        {
+            String retVal;
+            String theStr;
+            int index;
+
+            //get the last valid index
+            index = 15;
+            do
+            {
+                int scanIndex;
+                String scanIndexString;
+                scanIndex = index;
+                scanIndexString = "Color" + scanIndex.ToString();
+                theStr = GetInformationValue(scanIndexString);
+                if (theStr.Length > 0 && Convert.ToInt32(theStr) != 0)
+                {
+                    break;
+                }
+                index--;
+            } while (index >= 0);
+
+            //convert the colors
+            retVal = "";
+            int counter = 0;
+            while (counter <= index)
+            {
+                int scanIndex, scanIndex2;
+                String scanIndexString;
+                scanIndexString = "Color" + counter.ToString();
+                theStr = GetInformationValue(scanIndexString);
+                if (theStr.Length <= 0) break;
+                if (retVal.Length > 0)
+                {
+                    retVal = retVal + "-";
+                }
+                {
+                    int tempValue = Convert.ToInt32(theStr);
+                    String rgbStr = "";
+                    for (int i = 0; i < 6; i++)
+                    {
+                        scanIndex = tempValue & 15;
+                        switch (scanIndex)
+                        {
+                            case  0:
+                            case  1:
+                            case  2:
+                            case  3:
+                            case  4:
+                            case  5:
+                            case  6:
+                            case  7:
+                            case  8:
+                            case  9:
+                                scanIndex2 = scanIndex;
+                                rgbStr = scanIndex2.ToString() + rgbStr;
+                                break;
+                            case 10:
+                                rgbStr = "A" + rgbStr;
+                                break;
+                            case 11:
+                                rgbStr = "B" + rgbStr;
+                                break;
+                            case 12:
+                                rgbStr = "C" + rgbStr;
+                                break;
+                            case 13:
+                                rgbStr = "D" + rgbStr;
+                                break;
+                            case 14:
+                                rgbStr = "E" + rgbStr;
+                                break;
+                            case 15:
+                                rgbStr = "F" + rgbStr;
+                                break;
+                        }
+                        tempValue /= 16;
+                    }
+                    rgbStr = rgbStr.Substring(4, 2) + rgbStr.Substring(2, 2) + rgbStr.Substring(0, 2);
+                    retVal = retVal + rgbStr;
+                }
+                counter++;
+            }
+            return retVal;
+        }
+
+        public List<int> GetColorString()
+        {
+            String theStr;
+            int index;
+
+            //get the last valid index
+            index = 15;
+            do
+            {
+                int scanIndex;
+                String scanIndexString;
+                scanIndex = index;
+                scanIndexString = "Color" + scanIndex.ToString();
+                theStr = GetInformationValue(scanIndexString);
+                if (theStr.Length > 0 && Convert.ToInt32(theStr) != 0)
+                {
+                    break;
+                }
+                index--;
+            } while (index >= 0);
+
+            List<int> retVal = new List<int>();
+            //convert the colors
+            int counter = 0;
+            while (counter <= index)
+            {
+                int scanColorIndex;
+                String scanColorIndexString;
+                scanColorIndex = counter;
+                scanColorIndexString = "Color" + scanColorIndex.ToString();
+                theStr = GetInformationValue(scanColorIndexString);
+                if (theStr.Length > 0)
+                {
+                    int tempValue = Convert.ToInt32(theStr);
+                    retVal.Add(((tempValue >> 16) & 0xff) + (tempValue & 0xff) * 0x10000 + (tempValue & 0xff00));
+                }
+                counter++;
+            }
+            return retVal;
+        }
+
+        public void SetColorString(List<int> colors)
+        {
+            for (int index = 0; index < 16; index++)
+                if (index < colors.Count)
+                {
+                    int colVal = colors[index];
+                    colVal = ((colVal >> 16) & 0xff) + (colVal & 0xff) * 0x10000 + (colVal & 0xff00);
+                    int setIndex;
+                    setIndex = index;
+                    SetInformationValue("Color" + setIndex.ToString(), colVal.ToString());
+                }
+                else
+                {
+                    int setIndex;
+                    setIndex = index;
+                    SetInformationValue("Color" + setIndex.ToString(), "");
+                }
+        }
+
+        public void CopyShell(Shell shell)
+        {
+            this.name = shell.name;
+            this.description = shell.description;
+            this.baseCaliber = shell.baseCaliber;
+            this.shellType = shell.shellType;
+            this.informationList.Clear();
+
+            int counter;
+            int count = shell.informationList.Count;
+            for (counter = 0; counter < count; counter++)
+            {
+                UserInformation information = shell.informationList[counter] as UserInformation;
+                this.SetInformationValue(information.name, information.value);
+            }
+            this.root = RecursiveCopyLayer(shell.root);
+        }
+
+        public Layer CopyLayer(Layer layer)
+        {
+            return RecursiveCopyLayer(layer);
+        }
+
+        public Layer CopyLayer(int id)
+        {
+            Layer layer = GetLayer_P(this.root, id);
+            return RecursiveCopyLayer(layer);
+        }
+
+        public void GetVisibleLayers(Layer source, List<Layer> layers)
+        {
+            switch (source.type)
+            {
+                case 1:		// star layer
+                case 2:		// shell layer
+                case 8:		// Sphere Layer
+                case 9:		// Plane Layer
+                    layers.Add(source);
+                    break;
+            }
+            {for (int i = 0; i < source.childrenList.Count; i++)
+            {
+                GetVisibleLayers(source.childrenList[i] as Layer, layers);
+            }
+			}
+        }
+
+        public List<Layer> GetMainVisibleLayers()
+        {
+            List<Layer> layers = new List<Layer>();
+			{for (int i = 0; i < this.root.childrenList.Count; i++)
+            {
+                GetVisibleLayers(root.childrenList[i] as Layer, layers);
+            }
+			}
+            return layers;
+        }
+        
+        protected virtual void Dispose(bool disposing)
+        {
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}
