@@ -1,4 +1,3 @@
-using Infragistics.Win.UltraWinToolbars;
 using System;
 using System.Collections;
 using System.Collections.Generic;

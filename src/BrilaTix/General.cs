@@ -7,15 +7,15 @@ namespace BrilaTix
     {
         public unsafe static void NETString_To_PGString(string source, void* dest)
         {
-            PyroGear_Framework.Collections.String* temp = (PyroGear_Framework.Collections.String*)(NETString_To_PGString(source));
+            MiveBex_Framework.Collections.String* temp = (MiveBex_Framework.Collections.String*)(NETString_To_PGString(source));
 
-            String_assign((PyroGear_Framework.Collections.String*)dest, temp);
-            String_delete(temp);
+            Module1.PGString_Copy((MiveBex_Framework.Collections.String*)dest, temp);
+            Module1.PGString_Delete(temp);
         }
         
         public unsafe static void* NETString_To_PGString(string source)
         {
-            PyroGear_Framework.Collections.String* tempString;
+            MiveBex_Framework.Collections.String* tempString;
 
             if (source != null)
             {
@@ -23,26 +23,31 @@ namespace BrilaTix
                 {
                     char[] cs = source.ToCharArray();
 
-                    char* p = (char*)new_wchar((uint)(source.Length + 1));
+                    char* p = (char*)Module1.@new((uint)((source.Length + 1) * sizeof(char)));
 
                     for (int i = 0; i < source.Length; i++)
                         p[i] = cs[i];
                     p[source.Length] = (char)0;
 
-                    tempString = String_new();
-                    String_assign(tempString, p);
+                    tempString = Module1.PGString_New();
+                    Module1.PGString_Assign(tempString, p);
                 }
                 else
                 {
-                    tempString = String_new();
+                    tempString = Module1.PGString_New();
                 }
             }
             else
             {
-                tempString = String_new();
+                tempString = Module1.PGString_New();
             }
 
             return tempString;
+        }
+
+        public unsafe static string PGString_To_NETString(MiveBex_Framework.Collections.String* source)
+        {
+            return new string(source->chars, 0, source->length);
         }
 
         public static bool FileExist(string source)
@@ -64,7 +69,7 @@ namespace BrilaTix
         {
             System.IO.FileInfo file = new System.IO.FileInfo(filename);
 
-            return (((int)file.Attributes >> 4) & 1) == 0;
+            return (((int)file.Attributes >> 4) & 1) == 1;
         }
 
         public static string GetPath(string pathname)
@@ -201,6 +206,11 @@ namespace BrilaTix
             }
 
             return result;
+        }
+
+        public static string ToHexString(int value, int digits)
+        {
+            return value.ToString("X" + digits);
         }
     }
 }

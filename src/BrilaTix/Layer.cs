@@ -60,6 +60,49 @@ namespace BrilaTix
 
             return result;
         }
+
+        public List<StarLayerDot> GetDots(int count, float size)
+        {
+            List<StarLayerDot> dots = new List<StarLayerDot>();
+            double pan = alpha * Math.PI / 180;
+            double tilt = beta * Math.PI / 180;
+            double acrossRadius = width * 0.5 * Math.PI / 180;
+            double upRadius = height * 0.5 * Math.PI / 180;
+            double goldenAngle = Math.PI * (3 - Math.Sqrt(5));
+
+            for (int i = 0; i < count; i++)
+            {
+                double angle, radius, distance;
+
+                if (creationType == (int)CREATION_TYPE.OUTSIDE)
+                    angle = 2 * Math.PI * i / count;
+                else
+                    angle = i * goldenAngle;
+
+                if (surfaceType == (int)SURFACE_TYPE.ELLIPSE)
+                    radius = acrossRadius * upRadius / Math.Sqrt(Math.Pow(upRadius * Math.Cos(angle), 2) + Math.Pow(acrossRadius * Math.Sin(angle), 2));
+                else
+                    radius = acrossRadius;
+
+                if (creationType == (int)CREATION_TYPE.OUTSIDE)
+                    distance = radius;
+                else
+                    distance = Math.Acos(1 - (i + 0.5) / count * (1 - Math.Cos(radius)));
+
+                double centre = Math.Cos(distance);
+                double across = Math.Sin(distance) * Math.Cos(angle);
+                double up = Math.Sin(distance) * Math.Sin(angle);
+
+                StarLayerDot dot = new StarLayerDot();
+                dot.x = (float)(centre * Math.Cos(pan) * Math.Cos(tilt) - across * Math.Sin(pan) - up * Math.Cos(pan) * Math.Sin(tilt));
+                dot.y = (float)(centre * Math.Sin(tilt) + up * Math.Cos(tilt));
+                dot.z = (float)(centre * Math.Sin(pan) * Math.Cos(tilt) + across * Math.Cos(pan) - up * Math.Sin(pan) * Math.Sin(tilt));
+                dot.size = size;
+                dots.Add(dot);
+            }
+
+            return dots;
+        }
     }
 
     public class Layer

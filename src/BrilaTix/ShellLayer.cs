@@ -65,6 +65,14 @@ namespace BrilaTix
             return effectCount;
         }
 
+        public override List<StarLayerDot> GetDots()
+        {
+            if (precomputedDots == null)
+                precomputedDots = distribution.GetDots(effectCount, 1);
+
+            return precomputedDots;
+        }
+
         public override void ResetDots()
         {
             precomputedDots = null;

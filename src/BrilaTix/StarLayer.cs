@@ -76,6 +76,14 @@ namespace BrilaTix
             return particleCount;
         }
 
+        public override List<StarLayerDot> GetDots()
+        {
+            if (precomputedDots == null)
+                precomputedDots = distribution.GetDots(particleCount, (float)particleSize);
+
+            return precomputedDots;
+        }
+
         public override void ResetDots()
         {
             precomputedDots = null;

@@ -28,6 +28,12 @@ namespace BrilaTix
             mapped = true;
         }
 
+        private unsafe void Release()
+        {
+            render = null;
+            mapped = false;
+        }
+
         protected virtual void Dispose(bool disposing)
         {
             if (disposing)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 
@@ -71,8 +72,146 @@ namespace BrilaTix.ParticleEngine
         int testingHeight;
         int testingTailLength;
         int testingDuration;
+        const string testParticleName = "TestParticle";
         #endregion variables
         //#########################################
+        public unsafe ParticleExecuter()
+        {
+            manager = Module1._ParticleManager_New();
+            render = (SoftwareRender*)Module1.@new((uint)sizeof(SoftwareRender));
+            cameraPos = (Vector3*)Module1.@new((uint)sizeof(Vector3));
+            cameraRot = (Vector3*)Module1.@new((uint)sizeof(Vector3));
+            ResetCamera();
+
+            colors = new Color[16];
+            for (int i = 0; i < colors.Length; i++)
+            {
+                colors[i] = Color.White;
+            }
+
+            playerStatus = PARTICLE_EXECUTER_STATUS.STOP;
+            SetTestingHeight(100);
+            testingDuration = 1000;
+        }
+
+        private int GetTimerValue()
+        {
+            return Environment.TickCount;
+        }
+
+        private unsafe void SetParticleLibrary(ParticleLibrary library, string sprayName, string appearanceName,
+                                               string meshName, string behaviorName, float meshResizeFactor, bool[] visibleSet)
+        {
+            MiveBex_Framework.Collections.String* pg_string;
+
+            Module1._ParticleLibrary_Delete(pg_particleLibrary);
+            pg_particleLibrary = Module1._ParticleLibrary_New();
+
+            library.SaveHeader(pg_particleLibrary);
+            library.SaveMeshes(pg_particleLibrary);
+            library.SaveAppearances(pg_particleLibrary);
+            library.SaveParticles(pg_particleLibrary);
+
+            pg_string = (MiveBex_Framework.Collections.String*)General.NETString_To_PGString(sprayName);
+            MiveBex_Fireworks.Particles.Spray* pg_spray = Module1._ParticleLibrary_AddSpray(pg_particleLibrary, pg_string);
+            Module1.PGString_Delete(pg_string);
+
+            Spray spray = library.get_Spray(sprayName);
+            if (spray != null)
+            {
+                for (int i = 0; i < spray.NodeList.Nodes.Count; i++)
+                {
+                    if (i < visibleSet.Length && visibleSet[i])
+                    {
+                        SprayDataNode node = spray.NodeList.Nodes[i] as SprayDataNode;
+                        MiveBex_Fireworks.Particles.SprayNode* pg_node = Module1._Spray_AddNode(pg_spray);
+
+                        pg_node->colorIndex = node.ColorIndex;
+                        pg_node->customAmplitude = node.CustomAmplitude;
+                        pg_node->customSize = node.CustomSize;
+                    }
+                }
+            }
+
+            pg_string = (MiveBex_Framework.Collections.String*)General.NETString_To_PGString(behaviorName);
+            Module1._ParticleLibrary_AddBehavior(pg_particleLibrary, pg_string);
+            Module1.PGString_Delete(pg_string);
+
+            pg_string = (MiveBex_Framework.Collections.String*)General.NETString_To_PGString(testParticleName);
+            MiveBex_Fireworks.Particles.Particle* pg_particle = Module1.atv(pg_particleLibrary, pg_string);
+            Module1.PGString_Delete(pg_string);
+
+            General.NETString_To_PGString(sprayName, &pg_particle->sprayName);
+            General.NETString_To_PGString(meshName, &pg_particle->polygonContainerName);
+            General.NETString_To_PGString(appearanceName, &pg_particle->appearanceContainerName);
+            pg_particle->polygonContainerResizeFactor = meshResizeFactor;
+
+            manager->particleLibrary = pg_particleLibrary;
+        }
+
+        private unsafe void CreateShellLibrary(string behaviorName, int behaviorActivationTime, int[] behaviorParams)
+        {
+            Shell shell = new Shell();
+            shell.BaseCaliber = caliber;
+
+            List<int> colorList = new List<int>();
+            for (int i = 0; i < colors.Length; i++)
+            {
+                colorList.Add(colors[i].ToArgb() & 0xFFFFFF);
+            }
+            shell.SetColorString(colorList);
+
+            int sphereID = shell.NewLayer(0, (int)COMPONENT_KIND.FREEHAND_STAR);
+            SphereLayer sphereLayer = shell.GetLayer(sphereID) as SphereLayer;
+
+            LayerParticle particle = new LayerParticle();
+            particle.particleName = testParticleName;
+            particle.y = 1;
+            particle.tailLength = testingTailLength;
+            particle.duration = testingDuration;
+            for (int i = 0; i < colorList.Count; i++)
+            {
+                particle.colors[i] = colorList[i];
+            }
+            sphereLayer.particles.Add(particle);
+
+            if (behaviorName.Length > 0)
+            {
+                BehaviorLayer behaviorLayer = shell.GetLayer(shell.NewLayer(sphereID, (int)COMPONENT_KIND.BEHAVIOR)) as BehaviorLayer;
+
+                behaviorLayer.behaviorName = behaviorName;
+                behaviorLayer.activationTime = behaviorActivationTime;
+                for (int i = 0; i < behaviorLayer.customValues.Length && i < behaviorParams.Length; i++)
+                {
+                    behaviorLayer.customValues[i] = behaviorParams[i];
+                }
+            }
+
+            ShellLibrary shellLibrary = new ShellLibrary();
+            shellLibrary.AddShell(shell);
+
+            Module1._ShellLibrary_Delete(pg_shellLibrary);
+            pg_shellLibrary = Module1._ShellLibrary_New(shellLibrary);
+            manager->shellLibrary = pg_shellLibrary;
+        }
+
+        private unsafe void Release()
+        {
+            Module1._ParticleManager_Delete(manager);
+            Module1._ParticleLibrary_Delete(pg_particleLibrary);
+            Module1._ShellLibrary_Delete(pg_shellLibrary);
+            Module1.delete(render);
+            Module1.delete(cameraPos);
+            Module1.delete(cameraRot);
+
+            manager = null;
+            pg_particleLibrary = null;
+            pg_shellLibrary = null;
+            render = null;
+            cameraPos = null;
+            cameraRot = null;
+        }
+
         public void InitLibrary(ParticleLibrary library, string sprayName,
                                 string appearanceName, string meshName, string behaviorName,
                                 int behaviorActivationTime, int[] behaviorParams,

@@ -144,7 +144,7 @@ namespace BrilaTix.Particles
         /// <param name="pg_library">
         /// Pointer to MiveBex particle library
         /// </param>
-        unsafe private void SaveHeader(MiveBex_Fireworks.Particles.ParticleLibrary* pg_library)
+        unsafe internal void SaveHeader(MiveBex_Fireworks.Particles.ParticleLibrary* pg_library)
         {
             MiveBex_Framework.Collections.String* tmp;
 
@@ -166,7 +166,7 @@ namespace BrilaTix.Particles
         /// <param name="pg_library">
         /// Pointer to MiveBex particle library
         /// </param>
-        private unsafe void SaveMeshes(MiveBex_Fireworks.Particles.ParticleLibrary* pg_library)
+        internal unsafe void SaveMeshes(MiveBex_Fireworks.Particles.ParticleLibrary* pg_library)
         {
             PolygonContainer polygonContainer;
             MiveBex_Fireworks.Particles.ParticleVertex* pg_vertex;
@@ -221,7 +221,7 @@ namespace BrilaTix.Particles
         /// <param name="pg_library">
         /// Pointer to MiveBex particle library
         /// </param>
-        private unsafe void SaveAppearances(MiveBex_Fireworks.Particles.ParticleLibrary* pg_library)
+        internal unsafe void SaveAppearances(MiveBex_Fireworks.Particles.ParticleLibrary* pg_library)
         {
             MiveBex_Framework.Collections.String* pg_string;
             int containerCount = appearanceList.Count;
@@ -260,7 +260,7 @@ namespace BrilaTix.Particles
         /// <param name="pg_library">
         /// Pointer to MiveBex particle library
         /// </param>
-        private unsafe void SaveParticles(MiveBex_Fireworks.Particles.ParticleLibrary* pg_library)
+        internal unsafe void SaveParticles(MiveBex_Fireworks.Particles.ParticleLibrary* pg_library)
         {
             MiveBex_Framework.Collections.String* pg_string;
             int containerCount = particleList.Count;

@@ -439,6 +439,118 @@ namespace BrilaTix.VisualCreator
             ConvertSiteTreeToVisualTree_P( SiteInterop.FromPointer((Site*)site), hierarchyTree.Root, basePath );
         }
 
+        public VisualModel CloneModel()
+        {
+            VisualModel model = new VisualModel();
+
+            model.name = name;
+            model.stageFilename = stageFilename;
+            model.skyFilename = skyFilename;
+            model.terrainFilename = terrainFilename;
+            model.tileU = tileU;
+            model.tileV = tileV;
+            model.stageSize = stageSize;
+            model.positions = positions.ClonePositionCollection();
+            model.positionGroups = positionGroups.CloneGroupCollection();
+            CloneHierarchyNode(hierarchyTree.Root, model.hierarchyTree.Root);
+
+            return (model);
+        }
+
+        private void CloneHierarchyNode(VisualModelHierarchyNode source, VisualModelHierarchyNode dest)
+        {
+            dest.Name = source.Name;
+            dest.ObjectFilename = source.ObjectFilename;
+            dest.BaseOrigin = new VisualVector(source.BaseOrigin);
+            dest.BaseX = new VisualVector(source.BaseX);
+            dest.BaseY = new VisualVector(source.BaseY);
+            dest.BaseZ = new VisualVector(source.BaseZ);
+            dest.Type = source.Type;
+            dest.IsVisible = source.IsVisible;
+
+            for (int cnt = 0; cnt < source.ChildNodes.Count; cnt++)
+            {
+                VisualModelHierarchyNode child = new VisualModelHierarchyNode();
+                dest.ChildNodes.Add(child);
+                CloneHierarchyNode(source.ChildNodes[cnt], child);
+            }
+        }
+
+        private void ConvertVisualTreeToSiteTree_P(BrilaTix.Sites.Site site, VisualModelHierarchyNode node)
+        {
+            BrilaTix.Sites.ObjectHierarchyNode root = site.HierarchyTree.GetRoot();
+
+            root.childArray.Clear();
+            ConvertVisualNodeToSiteNode(node, root);
+        }
+
+        private void ConvertVisualNodeToSiteNode(VisualModelHierarchyNode source, BrilaTix.Sites.ObjectHierarchyNode dest)
+        {
+            for (int cnt = 0; cnt < source.ChildNodes.Count; cnt++)
+            {
+                VisualModelHierarchyNode child = source.ChildNodes[cnt];
+                BrilaTix.Sites.ObjectHierarchyNode siteNode = new BrilaTix.Sites.ObjectHierarchyNode();
+
+                siteNode.nodeName = child.Name;
+                siteNode.objectName = child.Name;
+                siteNode.sourceFilename = General.GetFilename(child.ObjectFilename);
+                SetVectorialBase(siteNode.vectorialBase, child);
+                SetVectorialBase(siteNode.originalVectorialBase, child);
+                siteNode.isVisible = child.IsVisible;
+                siteNode.nodeType = (child.Type == VisualModelHierarchyNodeType.Container) ? 2 : 0;
+
+                dest.childArray.Add(siteNode);
+                ConvertVisualNodeToSiteNode(child, siteNode);
+            }
+        }
+
+        private void SetVectorialBase(BrilaTix.Sites.VectorialBase vb, VisualModelHierarchyNode node)
+        {
+            vb.O_x = node.BaseOrigin.X;
+            vb.O_y = node.BaseOrigin.Y;
+            vb.O_z = node.BaseOrigin.Z;
+            vb.X_x = node.BaseX.X;
+            vb.X_y = node.BaseX.Y;
+            vb.X_z = node.BaseX.Z;
+            vb.Y_x = node.BaseY.X;
+            vb.Y_y = node.BaseY.Y;
+            vb.Y_z = node.BaseY.Z;
+            vb.Z_x = node.BaseZ.X;
+            vb.Z_y = node.BaseZ.Y;
+            vb.Z_z = node.BaseZ.Z;
+        }
+
+        private void ConvertSiteTreeToVisualTree_P(BrilaTix.Sites.Site site, VisualModelHierarchyNode node, String basePath)
+        {
+            node.ChildNodes.Clear();
+            ConvertSiteNodeToVisualNode(site.HierarchyTree.GetRoot(), node, basePath);
+        }
+
+        private void ConvertSiteNodeToVisualNode(BrilaTix.Sites.ObjectHierarchyNode source, VisualModelHierarchyNode dest, String basePath)
+        {
+            for (int cnt = 0; cnt < source.childArray.Count; cnt++)
+            {
+                BrilaTix.Sites.ObjectHierarchyNode child = source.childArray[cnt] as BrilaTix.Sites.ObjectHierarchyNode;
+                BrilaTix.Sites.VectorialBase vb = child.vectorialBase;
+                VisualModelHierarchyNode node = new VisualModelHierarchyNode();
+
+                node.Name = child.nodeName;
+                if (child.sourceFilename.Length > 0)
+                {
+                    node.ObjectFilename = basePath + child.sourceFilename;
+                }
+                node.Type = (child.nodeType == 0) ? VisualModelHierarchyNodeType.Object : VisualModelHierarchyNodeType.Container;
+                node.BaseOrigin = new VisualVector((float)vb.O_x, (float)vb.O_y, (float)vb.O_z);
+                node.BaseX = new VisualVector((float)vb.X_x, (float)vb.X_y, (float)vb.X_z);
+                node.BaseY = new VisualVector((float)vb.Y_x, (float)vb.Y_y, (float)vb.Y_z);
+                node.BaseZ = new VisualVector((float)vb.Z_x, (float)vb.Z_y, (float)vb.Z_z);
+                node.IsVisible = child.isVisible;
+
+                dest.ChildNodes.Add(node);
+                ConvertSiteNodeToVisualNode(child, node, basePath);
+            }
+        }
+
         // Fields
         private string name;
 
@@ -517,6 +629,22 @@ namespace BrilaTix.VisualCreator
                 names[cnt] = models[cnt].Name;
             }
             ExportModels(filename, names);
+        }
+
+        public void ExportModels(string filename, string[] names)
+        {
+            VisualCreatorProject project = new VisualCreatorProject();
+
+            for (int cnt = 0; cnt < names.Length; cnt++)
+            {
+                VisualModel model = this[names[cnt]];
+
+                if (model != null)
+                {
+                    project.Environment.AddModel(model.CloneModel());
+                }
+            }
+            project.Save(filename);
         }
 
         public int ModelCount

@@ -14,6 +14,91 @@ namespace BrilaTix
 
         ArrayList behaviorInformationList;
 
+        unsafe public ParticleManager()
+        {
+            library = Module1._ParticleLibrary_New();
+            behaviorInformationList = new ArrayList();
+        }
+
+        unsafe private void Cleanup()
+        {
+            Module1._ParticleLibrary_Delete((MiveBex_Fireworks.Particles.ParticleLibrary*)library);
+            library = null;
+        }
+
+        unsafe private void PrecomputeBehaviorInformationList()
+        {
+            MiveBex_Fireworks.Particles.ParticleLibrary* pg_library = (MiveBex_Fireworks.Particles.ParticleLibrary*)library;
+
+            behaviorInformationList.Clear();
+            for (int i=0 ; i<pg_library->behaviors.count ; i++) {
+                MiveBex_Fireworks.Particles.Behavior* behavior = Module1._ParticleLibrary_GetBehavior(pg_library, i);
+                ArrayList array = new ArrayList();
+                for (int j=0 ; j<behavior->information.count ; j++) {
+                    MiveBex_Fireworks.Particles.BehaviorInformation* pg_info = (MiveBex_Fireworks.Particles.BehaviorInformation*)behavior->information.items[j];
+                    UserInformation info = new UserInformation();
+                    info.name = General.PGString_To_NETString(&pg_info->name);
+                    info.value = General.PGString_To_NETString(&pg_info->value);
+                    array.Add(info);
+                }
+                behaviorInformationList.Add(array);
+            }
+        }
+
+        unsafe private int SearchParticle(string name)
+        {
+            int count = ((MiveBex_Fireworks.Particles.ParticleLibrary*)library)->particles.count;
+
+            for (int i=0 ; i<count ; i++) {
+                if (System.String.Compare(GetParticleName(i), name)==0) {
+                    return i;
+                }
+            }
+
+            return -1;
+        }
+
+        unsafe private MiveBex_Fireworks.Particles.Spray* GetParticleSpray(int index)
+        {
+            MiveBex_Fireworks.Particles.ParticleLibrary* pg_library = (MiveBex_Fireworks.Particles.ParticleLibrary*)library;
+            MiveBex_Fireworks.Particles.Particle* part = Module1._ParticleLibrary_GetParticle(pg_library, index);
+
+            return Module1._ParticleLibrary_FindSpray(pg_library, &part->sprayName);
+        }
+
+        unsafe public int GetParticleColorsUsed(int index)
+        {
+            MiveBex_Fireworks.Particles.Spray* spray = GetParticleSpray(index);
+            int colors = 0;
+
+            if (spray != null) {
+                for (int i=0 ; i<spray->nodes.count ; i++) {
+                    MiveBex_Fireworks.Particles.SprayNode* node = (MiveBex_Fireworks.Particles.SprayNode*)spray->nodes.items[i];
+                    if (node->colorIndex + 1 > colors) {
+                        colors = node->colorIndex + 1;
+                    }
+                }
+            }
+
+            return colors;
+        }
+
+        unsafe public bool HaveParticleCustomData(int index)
+        {
+            MiveBex_Fireworks.Particles.Spray* spray = GetParticleSpray(index);
+
+            if (spray != null) {
+                for (int i=0 ; i<spray->nodes.count ; i++) {
+                    MiveBex_Fireworks.Particles.SprayNode* node = (MiveBex_Fireworks.Particles.SprayNode*)spray->nodes.items[i];
+                    if ((node->customAmplitude != 0) || (node->customSize != 0)) {
+                        return true;
+                    }
+                }
+            }
+
+            return false;
+        }
+
         public void Dispose() {
             Dispose(true);
             GC.SuppressFinalize(this);

@@ -11,7 +11,7 @@ namespace BrilaTix
         public BehaviorLayer(int _ID)
             : base(_ID)
         {
-            type = LAYER_TYPE.BEHAVIOR;
+            type = (int)COMPONENT_KIND.BEHAVIOR;
             behaviorName = "";
             customValues = new int[6];
             ResetLayer();
@@ -19,7 +19,7 @@ namespace BrilaTix
 
         public BehaviorLayer()
         {
-            type = LAYER_TYPE.BEHAVIOR;
+            type = (int)COMPONENT_KIND.BEHAVIOR;
             behaviorName = "";
             customValues = new int[6];
             ResetLayer();

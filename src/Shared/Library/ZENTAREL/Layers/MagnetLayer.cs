@@ -10,13 +10,13 @@ namespace BrilaTix
         public MagnetLayer(int _ID)
             : base(_ID)
         {
-            type = LAYER_TYPE.MAGNET;
+            type = (int)COMPONENT_KIND.MAGNET;
             ResetLayer();
         }
 
         public MagnetLayer()
         {
-            type = LAYER_TYPE.MAGNET;
+            type = (int)COMPONENT_KIND.MAGNET;
             ResetLayer();
         }
 

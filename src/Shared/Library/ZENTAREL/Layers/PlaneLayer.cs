@@ -15,7 +15,7 @@ namespace BrilaTix
         public PlaneLayer(int _ID)
             : base(_ID)
         {
-            type = LAYER_TYPE.PLANE;
+            type = (int)COMPONENT_KIND.PLANE;
             particles = new List<LayerParticle>();
             planeOriginTilt = 0;
             planeOriginPan = 0;
@@ -28,7 +28,7 @@ namespace BrilaTix
 
         public PlaneLayer()
         {
-            type = LAYER_TYPE.PLANE;
+            type = (int)COMPONENT_KIND.PLANE;
             particles = new List<LayerParticle>();
             planeOriginTilt = 0;
             planeOriginPan = 0;

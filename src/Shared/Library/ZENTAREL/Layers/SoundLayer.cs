@@ -9,14 +9,14 @@ namespace BrilaTix
         public SoundLayer(int _ID)
             : base(_ID)
         {
-            type = LAYER_TYPE.SOUND;
+            type = (int)COMPONENT_KIND.SOUND;
             filename = "";
             ResetLayer();
         }
 
         public SoundLayer()
         {
-            type = LAYER_TYPE.SOUND;
+            type = (int)COMPONENT_KIND.SOUND;
             filename = "";
             ResetLayer();
         }

@@ -58,7 +58,7 @@ namespace BrilaTix
         public SphereLayer(int _ID)
             : base(_ID)
         {
-            type = LAYER_TYPE.FREEHAND_STAR;
+            type = (int)COMPONENT_KIND.FREEHAND_STAR;
             particles = new List<LayerParticle>();
             distribution = new Distribution();
             layerColor = 0xFFFFFF;
@@ -68,7 +68,7 @@ namespace BrilaTix
 
         public SphereLayer()
         {
-            type = LAYER_TYPE.FREEHAND_STAR;
+            type = (int)COMPONENT_KIND.FREEHAND_STAR;
             particles = new List<LayerParticle>();
             distribution = new Distribution();
             layerColor = 0xFFFFFF;
