@@ -67,14 +67,20 @@ public static unsafe class Module1
         array->capacity = 0;
     }
 
-    private static bool StringEquals(String* a, String* b)
+    private static void* Find(PointerArray* array, String* name, int nameOffset)
     {
-        if (a->length != b->length)
-            return false;
-        for (int i = 0; i < a->length; i++)
-            if (a->chars[i] != b->chars[i])
-                return false;
-        return true;
+        for (int i = 0; i < array->count; i++)
+        {
+            String* itemName = (String*)((byte*)array->items[i] + nameOffset);
+            int c = 0;
+            if (itemName->length != name->length)
+                continue;
+            while (c < name->length && itemName->chars[c] == name->chars[c])
+                c++;
+            if (c == name->length)
+                return array->items[i];
+        }
+        return null;
     }
 
     public static String* PGString_New()
@@ -263,10 +269,7 @@ public static unsafe class Module1
 
     public static Spray* _ParticleLibrary_FindSpray(ParticleLibrary* library, String* name)
     {
-        for (int i = 0; i < library->sprays.count; i++)
-            if (StringEquals(&((Spray*)library->sprays.items[i])->name, name))
-                return (Spray*)library->sprays.items[i];
-        return null;
+        return (Spray*)Find(&library->sprays, name, 12);
     }
 
     public static SprayNode* _Spray_AddNode(Spray* spray)
@@ -290,10 +293,7 @@ public static unsafe class Module1
 
     public static PolygonContainer* atm(ParticleLibrary* library, String* name)
     {
-        for (int i = 0; i < library->polygonContainers.count; i++)
-            if (StringEquals(&((PolygonContainer*)library->polygonContainers.items[i])->name, name))
-                return (PolygonContainer*)library->polygonContainers.items[i];
-        return null;
+        return (PolygonContainer*)Find(&library->polygonContainers, name, 0);
     }
 
     public static ParticleVertex* atl(PolygonContainer* container)
@@ -315,10 +315,7 @@ public static unsafe class Module1
 
     public static ParticleAppearanceContainer* ato(ParticleLibrary* library, String* name)
     {
-        for (int i = 0; i < library->appearanceContainers.count; i++)
-            if (StringEquals(&((ParticleAppearanceContainer*)library->appearanceContainers.items[i])->name, name))
-                return (ParticleAppearanceContainer*)library->appearanceContainers.items[i];
-        return null;
+        return (ParticleAppearanceContainer*)Find(&library->appearanceContainers, name, 0);
     }
 
     public static void atp(ParticleAppearanceContainer* container, String* name, int bitmapID, float size)
@@ -338,10 +335,7 @@ public static unsafe class Module1
 
     public static Particle* atu(ParticleLibrary* library, String* name)
     {
-        for (int i = 0; i < library->particles.count; i++)
-            if (StringEquals(&((Particle*)library->particles.items[i])->name, name))
-                return (Particle*)library->particles.items[i];
-        return null;
+        return (Particle*)Find(&library->particles, name, 8);
     }
 
     public static ParticleManager* _ParticleManager_New()

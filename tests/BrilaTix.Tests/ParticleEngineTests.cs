@@ -124,6 +124,7 @@ namespace BrilaTix.Tests
             shell = Module1._ShellLibrary_Get(engine->shellLibrary).GetShell(0);
             Assert.Equal(100, shell.BaseCaliber);
             Assert.Empty(shell.GetMainVisibleLayers()[0].childrenList);
+            Assert.Equal(0, engine->particleLibrary->behaviors.count);
             particle = Module1._ParticleLibrary_GetParticle(engine->particleLibrary, 0);
             Assert.Equal(3, Module1._ParticleLibrary_FindSpray(engine->particleLibrary, &particle->sprayName)->nodes.count);
 
@@ -134,6 +135,10 @@ namespace BrilaTix.Tests
             using (Renderer renderer = executer.GetRenderer())
             {
             }
+            ParticleDescriptor descriptor = new ParticleDescriptor(4);
+            descriptor.x[3] = 1.5f;
+            descriptor.active[3] = true;
+            Assert.Equal(1.5f, descriptor.x[3]);
 
             executer.Dispose();
             executer.Dispose();

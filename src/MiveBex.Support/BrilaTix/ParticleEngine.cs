@@ -121,7 +121,7 @@ namespace BrilaTix.ParticleEngine
             {
                 for (int i = 0; i < spray.NodeList.Nodes.Count; i++)
                 {
-                    if (i < visibleSet.Length && visibleSet[i])
+                    if (visibleSet[i])
                     {
                         SprayDataNode node = spray.NodeList.Nodes[i] as SprayDataNode;
                         MiveBex_Fireworks.Particles.SprayNode* pg_node = Module1._Spray_AddNode(pg_spray);
@@ -133,9 +133,12 @@ namespace BrilaTix.ParticleEngine
                 }
             }
 
-            pg_string = (MiveBex_Framework.Collections.String*)General.NETString_To_PGString(behaviorName);
-            Module1._ParticleLibrary_AddBehavior(pg_particleLibrary, pg_string);
-            Module1.PGString_Delete(pg_string);
+            if (behaviorName.Length > 0)
+            {
+                pg_string = (MiveBex_Framework.Collections.String*)General.NETString_To_PGString(behaviorName);
+                Module1._ParticleLibrary_AddBehavior(pg_particleLibrary, pg_string);
+                Module1.PGString_Delete(pg_string);
+            }
 
             pg_string = (MiveBex_Framework.Collections.String*)General.NETString_To_PGString(testParticleName);
             MiveBex_Fireworks.Particles.Particle* pg_particle = Module1.atv(pg_particleLibrary, pg_string);
