@@ -36,7 +36,7 @@ namespace BrilaTix.Tests
             model.StageFilename = "stage.3ds";
             model.PositionCollection.AddPosition("P1").X = 12.5f;
             model.PositionGroupCollection.AddGroup("Front").AddEntityName("P1");
-            VisualModelHierarchyNode group = model.HierarchyTree.AddNode("root", "Towers", VisualModelHierarchyNodeType.Container);
+            model.HierarchyTree.AddNode("root", "Towers", VisualModelHierarchyNodeType.Container);
             VisualModelHierarchyNode tower = model.HierarchyTree.AddNode("Towers", "Tower", VisualModelHierarchyNodeType.Object);
             tower.ObjectFilename = "C:\\models\\tower.3ds";
             tower.BaseOrigin = new VisualVector(1, 2, 3);
