@@ -510,6 +510,7 @@ namespace BrilaTix
                 {
                     destLayer.childrenList.Add(sourceLayer);
                     fatherLayer.childrenList.Remove(sourceLayer);
+                    return true;
                 }
             }
             return false;

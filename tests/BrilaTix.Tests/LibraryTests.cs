@@ -198,6 +198,10 @@ namespace BrilaTix.Tests
             Particle particleCopy = particle.Duplicate();
             Assert.Equal("Peony", particleCopy.SprayName);
             Assert.Equal(2, particleCopy.PolygonContainerResizeFactor);
+
+            Behavior behavior = new Behavior();
+            behavior.Name = "Fall";
+            Assert.Equal("Fall", behavior.Duplicate().Name);
         }
 
         [Fact]

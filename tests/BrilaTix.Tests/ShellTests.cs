@@ -57,7 +57,9 @@ namespace BrilaTix.Tests
             int b = shell.NewLayer(0, 1);
             int c = shell.NewLayer(a, 3);
 
-            shell.MoveLayer(c, b);
+            Assert.False(shell.MoveLayer(42, b));
+            Assert.False(shell.MoveLayer(c, 42));
+            Assert.True(shell.MoveLayer(c, b));
             Assert.Same(shell.GetLayer(b), shell.GetFatherLayer(c));
             Assert.Empty(shell.GetLayer(a).childrenList);
 
@@ -371,6 +373,7 @@ namespace BrilaTix.Tests
             heart.BuiltCaliber = 75;
             heart.AddDot(1, 2, 3, "Gold");
             heart.GetDot(0).colors[2] = 9;
+            heart.GetDot(0).tailLength = 5;
             heart.SetInformationValue("Author", "Ann");
             library.AddPattern(heart);
 
@@ -391,6 +394,7 @@ namespace BrilaTix.Tests
             Assert.Equal(1, ring.GetDotCount());
             Assert.Equal(75, ring.BuiltCaliber);
             Assert.Equal("Gold", ring.GetDot(0).particleType);
+            Assert.Equal(5, ring.GetDot(0).tailLength);
             Assert.NotSame(heart.GetDot(0), ring.GetDot(0));
 
             library.DeletePattern("Ring");

@@ -238,6 +238,8 @@ namespace BrilaTix.Tests
         {
             VisualScriptCueEffect effect = new VisualScriptCueEffect();
             effect.EffectName = "Crossette";
+            effect.EffectDescription = "Gold crossette";
+            effect.EffectRef = "CR-75";
             effect.AddAngles(0, 90);
             effect.AddAngles(30, 60);
             effect.RemoveAngles(0);
@@ -254,6 +256,8 @@ namespace BrilaTix.Tests
             Assert.Equal(30, effect[0].Pan);
             Assert.Equal("B1", effect.GetAdditionalFieldValue("rack"));
             Assert.Equal("Crossette", clone.EffectName);
+            Assert.Equal("Gold crossette", clone.EffectDescription);
+            Assert.Equal("CR-75", clone.EffectRef);
 
             VisualScriptCueEffect target = new VisualScriptCueEffect();
             target.AddAngles(1, 1);
@@ -264,6 +268,8 @@ namespace BrilaTix.Tests
             Assert.Equal(30, target[0].Pan);
             Assert.Equal("", target.GetAdditionalFieldValue("old"));
             Assert.Equal("B1", target.GetAdditionalFieldValue("rack"));
+            Assert.Equal("Gold crossette", target.EffectDescription);
+            Assert.Equal("CR-75", target.EffectRef);
         }
 
         [Fact]

@@ -238,6 +238,7 @@ namespace BrilaTix.Particles
 		public Behavior Duplicate()
 		{
 			Behavior ret = new Behavior();
+			ret.name = String.Copy(this.name);
 			ret.looping = this.looping;
 			ret.pathType = this.pathType;
 			for(int i = 0; i < this.cues.Count; i++)

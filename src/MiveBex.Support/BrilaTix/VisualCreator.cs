@@ -275,6 +275,8 @@ namespace BrilaTix.VisualCreator
             newEffect.height = height;
             newEffect.positionName = positionName;
             newEffect.colorString = colorString;
+            newEffect.effectDescription = effectDescription;
+            newEffect.effectRef = effectRef;
 
             int i = 0;
             for (; i < this.angles.Count; ++i)
@@ -307,6 +309,8 @@ namespace BrilaTix.VisualCreator
             this.height = cue.height;
             this.positionName = cue.positionName;
             this.colorString = cue.colorString;
+            this.effectDescription = cue.effectDescription;
+            this.effectRef = cue.effectRef;
 
             this.angles.Clear();
 

@@ -145,6 +145,7 @@ namespace BrilaTix
                 for (j=0 ; j<8 ; j++) {
                     dstDot.colors[j] = srcDot.colors[j];
                 }
+                dstDot.tailLength = srcDot.tailLength;
             }
             dstPattern.BuiltCaliber = srcPattern.BuiltCaliber;
         }
