@@ -3,6 +3,7 @@ namespace BrilaTix.VisualCreator {
 	using System.Xml;
 	using System.Collections;
 	using System.IO;
+	using System.Security;
 
 	/// <summary>
 	/// VisualCreatorProject represents a complete project-file of the VisualCreator-application
@@ -427,9 +428,9 @@ namespace BrilaTix.VisualCreator {
 			for(int i=0;i < environment.ModelCount;i++) {
 				VisualModel		model = environment[i];
 
-				writer.WriteLine("      <Environment name=\"" + model.Name + "\" stageFilename=\"" + 
-					model.StageFilename + "\" skyFilename=\"" + model.SkyFilename + 
-					"\" terrainFilename=\"" + model.TerrainFilename + 
+				writer.WriteLine("      <Environment name=\"" + SecurityElement.Escape(model.Name) + "\" stageFilename=\"" + 
+					SecurityElement.Escape(model.StageFilename) + "\" skyFilename=\"" + SecurityElement.Escape(model.SkyFilename) + 
+					"\" terrainFilename=\"" + SecurityElement.Escape(model.TerrainFilename) + 
 					"\" stageSize=\"" + model.StageSize.ToString(nfi) + 
 					"\" tileU=\"" + model.TileU.ToString() + 
 					"\" tileV=\"" + model.TileV.ToString() + "\">");
@@ -437,7 +438,7 @@ namespace BrilaTix.VisualCreator {
 				for (int j=0;j < model.PositionCollection.PositionCount;j++) {
 					VisualModelPosition		pos = model.PositionCollection[j];
 
-						writer.WriteLine("         <Position name=\"" + pos.Name + 
+						writer.WriteLine("         <Position name=\"" + SecurityElement.Escape(pos.Name) + 
 							"\" x=\"" + pos.X.ToString(nfi) + "\" y=\"" + pos.Y.ToString(nfi) + "\" z=\"" + pos.Z.ToString(nfi) + 
 							"\" Xx=\"" + pos.X_x.ToString(nfi) + "\" Xy=\"" + pos.X_y.ToString(nfi) + "\" Xz=\"" + pos.X_z.ToString(nfi) + 
 							"\" Yx=\"" + pos.Y_x.ToString(nfi) + "\" Yy=\"" + pos.Y_y.ToString(nfi) + "\" Yz=\"" + pos.Y_z.ToString(nfi) + 
@@ -447,9 +448,9 @@ namespace BrilaTix.VisualCreator {
 				for(int j=0;j < model.PositionGroupCollection.GroupCount;j++) {
 					VisualModelGroup		group = model.PositionGroupCollection[j];
 
-					writer.WriteLine("         <PositionGroup name=\"" + group.Name + "\">");
+					writer.WriteLine("         <PositionGroup name=\"" + SecurityElement.Escape(group.Name) + "\">");
 					for(int k=0;k < group.EntityCount;k++) {
-						writer.WriteLine("            <Entity name=\"" + group[k] + "\"/>");
+						writer.WriteLine("            <Entity name=\"" + SecurityElement.Escape(group[k]) + "\"/>");
 					}
 					writer.WriteLine("         </PositionGroup>");
 				}
@@ -579,9 +580,9 @@ namespace BrilaTix.VisualCreator {
 				for (int i=whiteSpaces;i > 0;i--) white = white + " ";
 			}
 			if (treeScan.IsVisible) vis = "true"; else vis = "false";
-			writer.WriteLine(white + "<HierarchyNode" + " name=\"" + treeScan.Name 
+			writer.WriteLine(white + "<HierarchyNode" + " name=\"" + SecurityElement.Escape(treeScan.Name) 
 				+ "\"" + " type=\"" + ((treeScan.Type == VisualModelHierarchyNodeType.Container) ? "container" : "object") 
-				+ "\"" + " objectFilename=\"" + treeScan.ObjectFilename + "\""
+				+ "\"" + " objectFilename=\"" + SecurityElement.Escape(treeScan.ObjectFilename) + "\""
 				+ " baseOrigin=\"" + treeScan.BaseOrigin.X.ToString(nfi) + ";" + treeScan.BaseOrigin.Y.ToString(nfi) + ";" + treeScan.BaseOrigin.Z.ToString(nfi)
 				+ "\" baseX=\"" + treeScan.BaseX.X.ToString(nfi) + ";" + treeScan.BaseX.Y.ToString(nfi) + ";" + treeScan.BaseX.Z.ToString(nfi)
 				+ "\" baseY=\"" + treeScan.BaseY.X.ToString(nfi) + ";" + treeScan.BaseY.Y.ToString(nfi) + ";" + treeScan.BaseY.Z.ToString(nfi)
@@ -770,10 +771,10 @@ namespace BrilaTix.VisualCreator {
 		public void Save(string filename) {
 			StreamWriter			writer = new StreamWriter(filename);
 
-			writer.WriteLine("<ZENTARELCreatorProject name=\"" + name + "\" author=\"" + author + "\" description=\"" + description + "\">");
-			writer.WriteLine("   <EffectsLibrary filename=\"" + libraryFilename + "\"/>");
-			writer.WriteLine("   <EffectsManager filename=\"" + effectManagerFilename + "\"/>");
-			writer.WriteLine("   <Music filename=\"" + musicFilename + "\"/>");			
+			writer.WriteLine("<ZENTARELCreatorProject name=\"" + SecurityElement.Escape(name) + "\" author=\"" + SecurityElement.Escape(author) + "\" description=\"" + SecurityElement.Escape(description) + "\">");
+			writer.WriteLine("   <EffectsLibrary filename=\"" + SecurityElement.Escape(libraryFilename) + "\"/>");
+			writer.WriteLine("   <EffectsManager filename=\"" + SecurityElement.Escape(effectManagerFilename) + "\"/>");
+			writer.WriteLine("   <Music filename=\"" + SecurityElement.Escape(musicFilename) + "\"/>");			
 			WriteGUI(writer);
 			WriteEnvironments(writer);
 			WriteScript(writer);

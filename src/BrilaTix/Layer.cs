@@ -147,7 +147,7 @@ namespace BrilaTix
             float yC = (float)((maxY + minY) * 0.5);
             float zC = (float)((maxZ + minZ) * 0.5);
 
-            float center1X = (float)Math.Acos(xC);
+            float center1X = (float)Math.Atan2(zC, xC);
             float center1Y = (float)Math.Cos(center1X);
             float center1Z = (float)Math.Sin(center1X);
 
@@ -177,9 +177,7 @@ namespace BrilaTix
 
             for (int i = 0; i < dots.Count; i++)
             {
-                int yaw = (int)(Math.Acos(dots[i].x) * 180 / (float)Math.PI);
-
-                if (dots[i].z < 0) yaw = -yaw;
+                int yaw = (int)(Math.Atan2((double)dots[i].z, (double)dots[i].x) * 180 / (float)Math.PI);
 
                 int pitch = (int)(Math.Asin(dots[i].y) * 180 / (float)Math.PI);
 

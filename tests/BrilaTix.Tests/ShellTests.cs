@@ -93,6 +93,7 @@ namespace BrilaTix.Tests
             (shell.GetLayer(6) as RepeatLayer).count = 3;
             (shell.GetLayer(7) as PatternLayer).patternName = "Heart";
             (shell.GetLayer(8) as SphereLayer).particles.Add(new LayerParticle());
+            (shell.GetLayer(8) as SphereLayer).distribution.opening = 40;
             (shell.GetLayer(9) as PlaneLayer).planeDistance = 75;
             (shell.GetLayer(10) as MagnetLayer).strength = 3;
 
@@ -116,6 +117,7 @@ namespace BrilaTix.Tests
                 Assert.Equal(3, (other.GetLayer(6) as RepeatLayer).count);
                 Assert.Equal("Heart", (other.GetLayer(7) as PatternLayer).patternName);
                 Assert.Equal(0, (other.GetLayer(8) as SphereLayer).particles[0].x);
+                Assert.Equal(40, other.GetLayer(8).GetSphereSize());
                 Assert.Equal(75, (other.GetLayer(9) as PlaneLayer).planeDistance);
                 Assert.Equal(3, (other.GetLayer(10) as MagnetLayer).strength);
                 Assert.Equal("Magnet", other.GetLayer(10).name);
@@ -191,6 +193,16 @@ namespace BrilaTix.Tests
             Assert.Equal(star.particleCount, upper.particleCount + lower.particleCount);
             Assert.True(upper.particleCount > 0 && lower.particleCount > 0);
             Assert.True(upper.distribution.beta > lower.distribution.beta);
+
+            StarLayer tilted = new StarLayer();
+            tilted.particleCount = 100;
+            tilted.distribution = new Distribution(0, 60, 20, 20, SURFACE_TYPE.CIRCLE, CREATION_TYPE.AROUND_CENTER);
+            StarLayer east = new StarLayer();
+            StarLayer west = new StarLayer();
+            tilted.SplitDistribution(DISTRIBUTION_SPLIT_TYPE.VERTICAL, east, west);
+            Assert.InRange(east.distribution.alpha, 0, 20);
+            Assert.InRange(west.distribution.alpha, -20, 0);
+            Assert.True(east.distribution.width <= 20 && west.distribution.width <= 20);
 
             ShellLayer shellLayer = new ShellLayer();
             shellLayer.effectCount = 12;

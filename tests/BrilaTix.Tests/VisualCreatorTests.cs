@@ -49,11 +49,11 @@ namespace BrilaTix.Tests
         public void ProjectSaveThenLoadKeepsEverything()
         {
             VisualCreatorProject project = new VisualCreatorProject();
-            project.Name = "Show";
-            project.MusicFilename = "music.wav";
+            project.Name = "Show \"Fire & Ice\" <live>";
+            project.MusicFilename = "rock & roll.wav";
             project.WaveformIsVisible = false;
             project.CuesPanelIsVisible = false;
-            NewModel(project.Environment, "Harbour");
+            NewModel(project.Environment, "Harbour").StageFilename = "stage & pier.3ds";
 
             VisualScriptCue cue = project.Script.InsertCue(500);
             cue.ModelName = "Harbour";
@@ -78,14 +78,14 @@ namespace BrilaTix.Tests
             loaded.Load(file);
             File.Delete(file);
 
-            Assert.Equal("Show", loaded.Name);
-            Assert.Equal("music.wav", loaded.MusicFilename);
+            Assert.Equal("Show \"Fire & Ice\" <live>", loaded.Name);
+            Assert.Equal("rock & roll.wav", loaded.MusicFilename);
             Assert.False(loaded.WaveformIsVisible);
             Assert.True(loaded.StoryboardIsVisible);
             Assert.False(loaded.CuesPanelIsVisible);
 
             VisualModel model = loaded.Environment["Harbour"];
-            Assert.Equal("stage.3ds", model.StageFilename);
+            Assert.Equal("stage & pier.3ds", model.StageFilename);
             Assert.Equal(12.5f, model.PositionCollection["P1"].X);
             Assert.Equal("P1", model.PositionGroupCollection["Front"][0]);
             VisualModelHierarchyNode tower = model.HierarchyTree.SearchNode("tower");

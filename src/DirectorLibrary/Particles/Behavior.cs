@@ -19,6 +19,11 @@ namespace BrilaTix.Particles
 			ResetModifier();
 		}
 
+		unsafe ~BehaviorModifier()
+		{
+			Module1.delete(properties);
+		}
+
 		unsafe public BehaviorModifier Duplicate()
 		{
 			int i;

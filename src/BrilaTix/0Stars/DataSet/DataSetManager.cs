@@ -61,6 +61,8 @@ namespace BrilaTix
                 }
                 userTable.Rows.Add(dataRow);
             }
+            reader.Close();
+            command.Dispose();
         }
 
         public void OpenFromFile(string filename, string commandToExecute)

@@ -83,6 +83,7 @@ namespace BrilaTix
             {
                 particles.Add(((SphereLayer)source).particles[i].Clone());
             }
+            distribution = ((SphereLayer)source).distribution.Clone();
             layerColor = ((SphereLayer)source).layerColor;
             name = source.name;
             type = source.type;
