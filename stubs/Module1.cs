@@ -112,21 +112,6 @@ public static unsafe class Module1
         delete(s);
     }
 
-    public static String* asm()
-    {
-        return PGString_New();
-    }
-
-    public static void ask(String* dest, String* source)
-    {
-        PGString_Copy(dest, source);
-    }
-
-    public static void asl(String* s)
-    {
-        PGString_Delete(s);
-    }
-
     public static ParticleLibrary* _ParticleLibrary_New()
     {
         ParticleLibrary* library = (ParticleLibrary*)@new((uint)sizeof(ParticleLibrary));
@@ -284,41 +269,41 @@ public static unsafe class Module1
         return behavior;
     }
 
-    public static PolygonContainer* atn(ParticleLibrary* library, String* name)
+    public static PolygonContainer* _ParticleLibrary_AddPolygonContainer(ParticleLibrary* library, String* name)
     {
         PolygonContainer* container = (PolygonContainer*)Add(&library->polygonContainers, sizeof(PolygonContainer));
         PGString_Copy(&container->name, name);
         return container;
     }
 
-    public static PolygonContainer* atm(ParticleLibrary* library, String* name)
+    public static PolygonContainer* _ParticleLibrary_FindPolygonContainer(ParticleLibrary* library, String* name)
     {
         return (PolygonContainer*)Find(&library->polygonContainers, name, 0);
     }
 
-    public static ParticleVertex* atl(PolygonContainer* container)
+    public static ParticleVertex* _PolygonContainer_AddVertex(PolygonContainer* container)
     {
         return (ParticleVertex*)Add(&container->vertices, sizeof(ParticleVertex));
     }
 
-    public static ParticlePolygon* atk(PolygonContainer* container)
+    public static ParticlePolygon* _PolygonContainer_AddPolygon(PolygonContainer* container)
     {
         return (ParticlePolygon*)Add(&container->polygons, sizeof(ParticlePolygon));
     }
 
-    public static ParticleAppearanceContainer* atq(ParticleLibrary* library, String* name)
+    public static ParticleAppearanceContainer* _ParticleLibrary_AddAppearanceContainer(ParticleLibrary* library, String* name)
     {
         ParticleAppearanceContainer* container = (ParticleAppearanceContainer*)Add(&library->appearanceContainers, sizeof(ParticleAppearanceContainer));
         PGString_Copy(&container->name, name);
         return container;
     }
 
-    public static ParticleAppearanceContainer* ato(ParticleLibrary* library, String* name)
+    public static ParticleAppearanceContainer* _ParticleLibrary_FindAppearanceContainer(ParticleLibrary* library, String* name)
     {
         return (ParticleAppearanceContainer*)Find(&library->appearanceContainers, name, 0);
     }
 
-    public static void atp(ParticleAppearanceContainer* container, String* name, int bitmapID, float size)
+    public static void _ParticleAppearanceContainer_AddAppearance(ParticleAppearanceContainer* container, String* name, int bitmapID, float size)
     {
         ParticleAppearance* appearance = (ParticleAppearance*)Add(&container->appearances, sizeof(ParticleAppearance));
         PGString_Copy(&appearance->name, name);
@@ -326,14 +311,14 @@ public static unsafe class Module1
         appearance->size = size;
     }
 
-    public static Particle* atv(ParticleLibrary* library, String* name)
+    public static Particle* _ParticleLibrary_AddParticle(ParticleLibrary* library, String* name)
     {
         Particle* particle = (Particle*)Add(&library->particles, sizeof(Particle));
         PGString_Copy(&particle->name, name);
         return particle;
     }
 
-    public static Particle* atu(ParticleLibrary* library, String* name)
+    public static Particle* _ParticleLibrary_FindParticle(ParticleLibrary* library, String* name)
     {
         return (Particle*)Find(&library->particles, name, 8);
     }
@@ -349,13 +334,13 @@ public static unsafe class Module1
     {
         if (manager != null)
         {
-            atb(manager);
+            _ParticleManager_ResetParticles(manager);
             particleManagers.Remove((System.IntPtr)manager);
             delete(manager);
         }
     }
 
-    public static void atb(ParticleManager* manager)
+    public static void _ParticleManager_ResetParticles(ParticleManager* manager)
     {
         Free(&manager->particles);
     }

@@ -141,7 +141,7 @@ namespace BrilaTix.ParticleEngine
             }
 
             pg_string = (MiveBex_Framework.Collections.String*)General.NETString_To_PGString(testParticleName);
-            MiveBex_Fireworks.Particles.Particle* pg_particle = Module1.atv(pg_particleLibrary, pg_string);
+            MiveBex_Fireworks.Particles.Particle* pg_particle = Module1._ParticleLibrary_AddParticle(pg_particleLibrary, pg_string);
             Module1.PGString_Delete(pg_string);
 
             General.NETString_To_PGString(sprayName, &pg_particle->sprayName);
@@ -227,7 +227,7 @@ namespace BrilaTix.ParticleEngine
 
         public unsafe void ResetParticles()
         {
-            Module1.atb(manager);
+            Module1._ParticleManager_ResetParticles(manager);
         }
 
         public void SetColor(int index, int r, int g, int b)
@@ -297,7 +297,7 @@ namespace BrilaTix.ParticleEngine
         {
             playerStatus = PARTICLE_EXECUTER_STATUS.STOP;
 
-            Module1.atb(manager);
+            Module1._ParticleManager_ResetParticles(manager);
         }
 
         public PARTICLE_EXECUTER_STATUS GetStatus()

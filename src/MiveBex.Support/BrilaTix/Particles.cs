@@ -123,16 +123,16 @@ namespace BrilaTix.Particles
             MiveBex_Framework.Collections.String* tmp;
             MiveBex_Framework.Collections.String* tmp2;
 
-            tmp = Module1.asm();
+            tmp = Module1.PGString_New();
 
-            Module1.ask(tmp, &pg_library->name);
+            Module1.PGString_Copy(tmp, &pg_library->name);
             name = General.PGString_To_NETString(tmp);
-            Module1.asl(tmp);
+            Module1.PGString_Delete(tmp);
 
-            tmp2 = Module1.asm();
-            Module1.ask(tmp2, &pg_library->description);
+            tmp2 = Module1.PGString_New();
+            Module1.PGString_Copy(tmp2, &pg_library->description);
             description = General.PGString_To_NETString(tmp2);
-            Module1.asl(tmp2);
+            Module1.PGString_Delete(tmp2);
 
             smokeParticleID = pg_library->smokeParticleID;
             smokeParticleResizeFactor = pg_library->smokeParticleResizeFactor;
@@ -149,12 +149,12 @@ namespace BrilaTix.Particles
             MiveBex_Framework.Collections.String* tmp;
 
             tmp = (MiveBex_Framework.Collections.String*)General.NETString_To_PGString(name);
-            Module1.ask(&pg_library->name, tmp);
-            Module1.asl(tmp);
+            Module1.PGString_Copy(&pg_library->name, tmp);
+            Module1.PGString_Delete(tmp);
 
             tmp = (MiveBex_Framework.Collections.String*)General.NETString_To_PGString(description);
-            Module1.ask(&pg_library->description, tmp);
-            Module1.asl(tmp);
+            Module1.PGString_Copy(&pg_library->description, tmp);
+            Module1.PGString_Delete(tmp);
 
             pg_library->smokeParticleID = smokeParticleID;
             pg_library->smokeParticleResizeFactor = smokeParticleResizeFactor;
@@ -185,16 +185,16 @@ namespace BrilaTix.Particles
                 polygonContainer = meshList[mesh_i] as PolygonContainer;
 
                 pg_string = (MiveBex_Framework.Collections.String*)General.NETString_To_PGString(polygonContainer.Name);
-                Module1.atn(pg_library, pg_string);
-                pg_polycontainer = Module1.atm(pg_library, pg_string);
-                Module1.asl(pg_string);
+                Module1._ParticleLibrary_AddPolygonContainer(pg_library, pg_string);
+                pg_polycontainer = Module1._ParticleLibrary_FindPolygonContainer(pg_library, pg_string);
+                Module1.PGString_Delete(pg_string);
 
                 pg_polycontainer->color = polygonContainer.ColorIndex;
 
                 for (vertex_i = 0; vertex_i < polygonContainer.GetVertexCount(); ++vertex_i)
                 {
                     vertex = polygonContainer.GetVertex(vertex_i);
-                    pg_vertex = Module1.atl(pg_polycontainer);
+                    pg_vertex = Module1._PolygonContainer_AddVertex(pg_polycontainer);
 
                     pg_vertex->x = vertex.X;
                     pg_vertex->y = vertex.Y;
@@ -206,7 +206,7 @@ namespace BrilaTix.Particles
                 for (poly_i = 0; poly_i < polygonContainer.GetPolygonCount(); ++poly_i)
                 {
                     polygon = polygonContainer.GetPolygon(poly_i);
-                    pg_polygon = Module1.atk(pg_polycontainer);
+                    pg_polygon = Module1._PolygonContainer_AddPolygon(pg_polycontainer);
 
                     pg_polygon->v0 = polygon[0];
                     pg_polygon->v1 = polygon[1];
@@ -237,9 +237,9 @@ namespace BrilaTix.Particles
                 appearanceContainer = appearanceList[container_i] as ParticleAppearanceContainer;
 
                 pg_string = (MiveBex_Framework.Collections.String*)General.NETString_To_PGString(appearanceContainer.Name);
-                Module1.atq(pg_library, pg_string);
-                pg_container = Module1.ato(pg_library, pg_string);
-                Module1.asl(pg_string);
+                Module1._ParticleLibrary_AddAppearanceContainer(pg_library, pg_string);
+                pg_container = Module1._ParticleLibrary_FindAppearanceContainer(pg_library, pg_string);
+                Module1.PGString_Delete(pg_string);
 
                 appearanceCount = appearanceContainer.GetAppearanceCount();
 
@@ -248,8 +248,8 @@ namespace BrilaTix.Particles
                     appearance = appearanceContainer.GetAppearance(appearance_i);
 
                     pg_string = (MiveBex_Framework.Collections.String*)General.NETString_To_PGString(appearance.Name);
-                    Module1.atp(pg_container, pg_string, appearance.BitmapID, appearance.SizePercentual);
-                    Module1.asl(pg_string);
+                    Module1._ParticleAppearanceContainer_AddAppearance(pg_container, pg_string, appearance.BitmapID, appearance.SizePercentual);
+                    Module1.PGString_Delete(pg_string);
                 }
             }
         }
@@ -273,21 +273,21 @@ namespace BrilaTix.Particles
                 particle = particleList[container_i] as Particle;
 
                 pg_string = (MiveBex_Framework.Collections.String*)General.NETString_To_PGString(particle.Name);
-                Module1.atv(pg_library, pg_string);
-                pg_particle = Module1.atu(pg_library, pg_string);
-                Module1.asl(pg_string);
+                Module1._ParticleLibrary_AddParticle(pg_library, pg_string);
+                pg_particle = Module1._ParticleLibrary_FindParticle(pg_library, pg_string);
+                Module1.PGString_Delete(pg_string);
 
                 pg_string = (MiveBex_Framework.Collections.String*)General.NETString_To_PGString(particle.SprayName);
-                Module1.ask(&pg_particle->sprayName, pg_string);
-                Module1.asl(pg_string);
+                Module1.PGString_Copy(&pg_particle->sprayName, pg_string);
+                Module1.PGString_Delete(pg_string);
 
                 pg_string = (MiveBex_Framework.Collections.String*)General.NETString_To_PGString(particle.PolygonContainerName);
-                Module1.ask(&pg_particle->polygonContainerName, pg_string);
-                Module1.asl(pg_string);
+                Module1.PGString_Copy(&pg_particle->polygonContainerName, pg_string);
+                Module1.PGString_Delete(pg_string);
 
                 pg_string = (MiveBex_Framework.Collections.String*)General.NETString_To_PGString(particle.AppearanceContainerName);
-                Module1.ask(&pg_particle->appearanceContainerName, pg_string);
-                Module1.asl(pg_string);
+                Module1.PGString_Copy(&pg_particle->appearanceContainerName, pg_string);
+                Module1.PGString_Delete(pg_string);
 
                 pg_particle->polygonContainerResizeFactor = particle.PolygonContainerResizeFactor;
             }
