@@ -138,7 +138,6 @@ namespace BrilaTix.VisualCreator
 
         private string ConvertToIntegerTransition(VisualScriptCueBeamTransition transition)
         {
-            int num4;
             string str = ((VisualScriptCueBeamTransitionIntValue)transition.InitialValue).Value + "*";
             int count = transition.ValueCount;
             str = str + count + "*";
@@ -148,8 +147,7 @@ namespace BrilaTix.VisualCreator
                 do
                 {
                     str = str + ((VisualScriptCueBeamTransitionIntValue)transition[index]).Value + "*";
-                    num4 = ((VisualScriptCueBeamTransitionIntValue)transition[index]).Time;
-                    str = str + num4 + "*";
+                    str = str + ((VisualScriptCueBeamTransitionIntValue)transition[index]).Time + "*";
                     index++;
                 }
                 while (index < count);
@@ -159,7 +157,6 @@ namespace BrilaTix.VisualCreator
 
         private string ConvertToFloatTransition(VisualScriptCueBeamTransition transition)
         {
-            int num4;
             NumberFormatInfo provider = new NumberFormatInfo {
                 CurrencyDecimalSeparator = "."
             };
@@ -172,8 +169,7 @@ namespace BrilaTix.VisualCreator
                 do
                 {
                     str = str + ((VisualScriptCueBeamTransitionFloatValue)transition[index]).Value.ToString(provider) + "*";
-                    num4 = ((VisualScriptCueBeamTransitionFloatValue)transition[index]).Time;
-                    str = str + num4 + "*";
+                    str = str + ((VisualScriptCueBeamTransitionFloatValue)transition[index]).Time + "*";
                     index++;
                 }
                 while (index < count);
@@ -192,8 +188,7 @@ namespace BrilaTix.VisualCreator
                 do
                 {
                     str = str + General.ToHexString(((VisualScriptCueBeamTransitionIntValue)transition[index]).Value, 6) + "*";
-                    int num4 = ((VisualScriptCueBeamTransitionIntValue)transition[index]).Time;
-                    str = str + num4 + "*";
+                    str = str + ((VisualScriptCueBeamTransitionIntValue)transition[index]).Time + "*";
                     index++;
                 }
                 while (index < count);
@@ -208,47 +203,45 @@ namespace BrilaTix.VisualCreator
             int index = str.IndexOf("*");
             transition.InitialValue = new VisualScriptCueBeamTransitionIntValue(General.ToInt32(str.Substring(0, index)), 0);
             str = str.Substring(index + 1);
-            int num4 = 0;
-            num4 = str.IndexOf("*");
-            if (num4 == -1)
+            int end = str.IndexOf("*");
+            if (end == -1)
             {
-                num4 = str.Length;
+                end = str.Length;
             }
-            int num2 = General.ToInt32(str.Substring(0, num4));
-            if (num4 < str.Length)
+            int valueCount = General.ToInt32(str.Substring(0, end));
+            if (end < str.Length)
             {
-                str = str.Substring(num4 + 1);
+                str = str.Substring(end + 1);
             }
             else
             {
                 str = "";
             }
-            if (0 < num2)
+            if (0 < valueCount)
             {
-                int num3 = num2;
                 do
                 {
                     index = str.IndexOf("*");
                     int newValue = General.ToInt32(str.Substring(0, index));
                     str = str.Substring(index + 1);
-                    num4 = str.IndexOf("*");
-                    if (num4 == -1)
+                    end = str.IndexOf("*");
+                    if (end == -1)
                     {
-                        num4 = str.Length;
+                        end = str.Length;
                     }
-                    int newTime = General.ToInt32(str.Substring(0, num4));
-                    if (num4 < str.Length)
+                    int newTime = General.ToInt32(str.Substring(0, end));
+                    if (end < str.Length)
                     {
-                        str = str.Substring(num4 + 1);
+                        str = str.Substring(end + 1);
                     }
                     else
                     {
                         str = "";
                     }
                     transition.AddValue(new VisualScriptCueBeamTransitionIntValue(newValue, newTime));
-                    num3--;
+                    valueCount--;
                 }
-                while (num3 > 0);
+                while (valueCount > 0);
             }
             return str;
         }
@@ -260,47 +253,45 @@ namespace BrilaTix.VisualCreator
             int index = str.IndexOf("*");
             transition.InitialValue = new VisualScriptCueBeamTransitionFloatValue(General.ToFloat(str.Substring(0, index)), 0);
             str = str.Substring(index + 1);
-            int num4 = 0;
-            num4 = str.IndexOf("*");
-            if (num4 == -1)
+            int end = str.IndexOf("*");
+            if (end == -1)
             {
-                num4 = str.Length;
+                end = str.Length;
             }
-            int num2 = General.ToInt32(str.Substring(0, num4));
-            if (num4 < str.Length)
+            int valueCount = General.ToInt32(str.Substring(0, end));
+            if (end < str.Length)
             {
-                str = str.Substring(num4 + 1);
+                str = str.Substring(end + 1);
             }
             else
             {
                 str = "";
             }
-            if (0 < num2)
+            if (0 < valueCount)
             {
-                int num3 = num2;
                 do
                 {
                     index = str.IndexOf("*");
-                    float num5 = General.ToFloat(str.Substring(0, index));
+                    float newValue = General.ToFloat(str.Substring(0, index));
                     str = str.Substring(index + 1);
-                    num4 = str.IndexOf("*");
-                    if (num4 == -1)
+                    end = str.IndexOf("*");
+                    if (end == -1)
                     {
-                        num4 = str.Length;
+                        end = str.Length;
                     }
-                    int num = General.ToInt32(str.Substring(0, num4));
-                    if (num4 < str.Length)
+                    int newTime = General.ToInt32(str.Substring(0, end));
+                    if (end < str.Length)
                     {
-                        str = str.Substring(num4 + 1);
+                        str = str.Substring(end + 1);
                     }
                     else
                     {
                         str = "";
                     }
-                    transition.AddValue(new VisualScriptCueBeamTransitionFloatValue(num5, num));
-                    num3--;
+                    transition.AddValue(new VisualScriptCueBeamTransitionFloatValue(newValue, newTime));
+                    valueCount--;
                 }
-                while (num3 > 0);
+                while (valueCount > 0);
             }
             return str;
         }
@@ -312,47 +303,45 @@ namespace BrilaTix.VisualCreator
             int index = str.IndexOf("*");
             transition.InitialValue = new VisualScriptCueBeamTransitionIntValue(General.ToHexInt(str.Substring(0, index)), 0);
             str = str.Substring(index + 1);
-            int num4 = 0;
-            num4 = str.IndexOf("*");
-            if (num4 == -1)
+            int end = str.IndexOf("*");
+            if (end == -1)
             {
-                num4 = str.Length;
+                end = str.Length;
             }
-            int num2 = General.ToInt32(str.Substring(0, num4));
-            if (num4 < str.Length)
+            int valueCount = General.ToInt32(str.Substring(0, end));
+            if (end < str.Length)
             {
-                str = str.Substring(num4 + 1);
+                str = str.Substring(end + 1);
             }
             else
             {
                 str = "";
             }
-            if (0 < num2)
+            if (0 < valueCount)
             {
-                int num3 = num2;
                 do
                 {
                     index = str.IndexOf("*");
                     int newValue = General.ToHexInt(str.Substring(0, index));
                     str = str.Substring(index + 1);
-                    num4 = str.IndexOf("*");
-                    if (num4 == -1)
+                    end = str.IndexOf("*");
+                    if (end == -1)
                     {
-                        num4 = str.Length;
+                        end = str.Length;
                     }
-                    int newTime = General.ToInt32(str.Substring(0, num4));
-                    if (num4 < str.Length)
+                    int newTime = General.ToInt32(str.Substring(0, end));
+                    if (end < str.Length)
                     {
-                        str = str.Substring(num4 + 1);
+                        str = str.Substring(end + 1);
                     }
                     else
                     {
                         str = "";
                     }
                     transition.AddValue(new VisualScriptCueBeamTransitionIntValue(newValue, newTime));
-                    num3--;
+                    valueCount--;
                 }
-                while (num3 > 0);
+                while (valueCount > 0);
             }
             return str;
         }
@@ -461,13 +450,9 @@ namespace BrilaTix.VisualCreator
         public string ExportToVisualString()
         {
             string str = "beam(";
-            int num = this.duration;
+            str = str + this.duration + "*";
 
-            str = str + num + "*";
-
-            num = this.repeatCount;
-
-            str = str + num + "*";
+            str = str + this.repeatCount + "*";
 
             str = str + "Z";
 
@@ -591,10 +576,10 @@ namespace BrilaTix.VisualCreator
 
         public string GetAdditionalFieldValue(string fieldName)
         {
-            object obj2 = this.additionalFields[fieldName];
-            if (obj2 != null)
+            object value = this.additionalFields[fieldName];
+            if (value != null)
             {
-                return (obj2 as string);
+                return (value as string);
             }
             return "";
         }
@@ -617,15 +602,15 @@ namespace BrilaTix.VisualCreator
                 }
                 while (index < this.effects.Count);
             }
-            int num2 = 0;
+            int beamIndex = 0;
             if (0 < this.beams.Count)
             {
                 do
                 {
-                    cue.beams.Add(this.beams[num2].CloneBeam());
-                    num2++;
+                    cue.beams.Add(this.beams[beamIndex].CloneBeam());
+                    beamIndex++;
                 }
-                while (num2 < this.beams.Count);
+                while (beamIndex < this.beams.Count);
             }
             cue.modelName = this.modelName;
             cue.time = this.time;
@@ -660,15 +645,15 @@ namespace BrilaTix.VisualCreator
                 while (index < cue.effects.Count);
             }
             this.beams.Clear();
-            int num2 = 0;
+            int beamIndex = 0;
             if (0 < cue.beams.Count)
             {
                 do
                 {
-                    this.beams.Add(cue.beams[num2].CloneBeam());
-                    num2++;
+                    this.beams.Add(cue.beams[beamIndex].CloneBeam());
+                    beamIndex++;
                 }
-                while (num2 < cue.beams.Count);
+                while (beamIndex < cue.beams.Count);
             }
             this.modelName = cue.modelName;
             this.cameraX = cue.cameraX;
@@ -723,12 +708,10 @@ namespace BrilaTix.VisualCreator
 
         public bool IsSelected
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 return this.isSelected;
             }
-            [param: MarshalAs(UnmanagedType.U1)]
             set
             {
                 this.isSelected = value;
@@ -821,12 +804,10 @@ namespace BrilaTix.VisualCreator
 
         public bool CameraSet
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 return this.cameraSet;
             }
-            [param: MarshalAs(UnmanagedType.U1)]
             set
             {
                 this.cameraSet = value;
@@ -835,12 +816,10 @@ namespace BrilaTix.VisualCreator
 
         public bool NewScene
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 return this.newScene;
             }
-            [param: MarshalAs(UnmanagedType.U1)]
             set
             {
                 this.newScene = value;
@@ -1122,9 +1101,8 @@ namespace BrilaTix.VisualCreator
         // Methods
         public VisualModelHierarchyNode()
         {
-            string str = "";
-            this.name = str;
-            this.objectFilename = str;
+            this.name = "";
+            this.objectFilename = "";
             this.baseOrigin = new VisualVector(0f, 0f, 0f);
             this.baseX = new VisualVector(1f, 0f, 0f);
             this.baseY = new VisualVector(0f, 1f, 0f);
@@ -1228,12 +1206,10 @@ namespace BrilaTix.VisualCreator
 
         public bool IsVisible
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 return this.isVisible;
             }
-            [param: MarshalAs(UnmanagedType.U1)]
             set
             {
                 this.isVisible = value;
@@ -1273,8 +1249,7 @@ namespace BrilaTix.VisualCreator
 
         public VisualModelHierarchyTree()
         {
-            VisualModelHierarchyNode node = new VisualModelHierarchyNode();
-            this.root = node;
+            this.root = new VisualModelHierarchyNode();
             this.root.Name = "root";
             this.root.Type = VisualModelHierarchyNodeType.Container;
         }
@@ -1286,14 +1261,14 @@ namespace BrilaTix.VisualCreator
 
         public VisualModelHierarchyNode AddNode(string fatherNodeName, string newNodeName, VisualModelHierarchyNodeType type)
         {
-            VisualModelHierarchyNode node = this.SearchNode_P(fatherNodeName.ToLower(), this.root);
-            if (node != null)
+            VisualModelHierarchyNode fatherNode = this.SearchNode_P(fatherNodeName.ToLower(), this.root);
+            if (fatherNode != null)
             {
-                VisualModelHierarchyNode node2 = new VisualModelHierarchyNode();
-                node2.Name = newNodeName;
-                node2.Type = type;
-                node.ChildNodes.Add(node2);
-                return node2;
+                VisualModelHierarchyNode newNode = new VisualModelHierarchyNode();
+                newNode.Name = newNodeName;
+                newNode.Type = type;
+                fatherNode.ChildNodes.Add(newNode);
+                return newNode;
             }
             return null;
         }
@@ -1530,12 +1505,10 @@ namespace BrilaTix.VisualCreator
 
         public bool IsVisible
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 return this.isVisible;
             }
-            [param: MarshalAs(UnmanagedType.U1)]
             set
             {
                 this.isVisible = value;
@@ -1544,12 +1517,10 @@ namespace BrilaTix.VisualCreator
 
         public bool IsNameVisible
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 return this.isNameVisible;
             }
-            [param: MarshalAs(UnmanagedType.U1)]
             set
             {
                 this.isNameVisible = value;
@@ -1558,12 +1529,10 @@ namespace BrilaTix.VisualCreator
 
         public bool IsSelected
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 return this.isSelected;
             }
-            [param: MarshalAs(UnmanagedType.U1)]
             set
             {
                 this.isSelected = value;

@@ -177,7 +177,7 @@ namespace BrilaTix
 
             for (int i = 0; i < dots.Count; i++)
             {
-                int yaw = (int)(Math.Atan2((double)dots[i].z, (double)dots[i].x) * 180 / (float)Math.PI);
+                int yaw = (int)(Math.Atan2(dots[i].z, dots[i].x) * 180 / (float)Math.PI);
 
                 int pitch = (int)(Math.Asin(dots[i].y) * 180 / (float)Math.PI);
 
@@ -189,9 +189,9 @@ namespace BrilaTix
                 setBefore[position] = true;
             }
 
-            int bestWeitgh = 0;
+            int bestWeight = 0;
 
-            int weigh;
+            int weight;
 
             int optimalWidth = 15;
             int optimalHeight = 15;
@@ -201,16 +201,16 @@ namespace BrilaTix
 
             layer = new StarLayer();
 
-            for (int sTyp = (int)SURFACE_TYPE.CIRCLE; sTyp <= (int)SURFACE_TYPE.ELLIPSE; sTyp++)
+            for (int surfaceType = (int)SURFACE_TYPE.CIRCLE; surfaceType <= (int)SURFACE_TYPE.ELLIPSE; surfaceType++)
             {
-                for (int cTyp = (int)CREATION_TYPE.AROUND_CENTER; cTyp <= (int)CREATION_TYPE.OUTSIDE; cTyp++)
+                for (int creationType = (int)CREATION_TYPE.AROUND_CENTER; creationType <= (int)CREATION_TYPE.OUTSIDE; creationType++)
                 {
                     for (double width = 15; width < 360; width += 15)
                     {
                         for (double height = 15; height < 180; height += 15)
                         {
-                            layer.distribution.surfaceType = sTyp;
-                            layer.distribution.creationType = cTyp;
+                            layer.distribution.surfaceType = surfaceType;
+                            layer.distribution.creationType = creationType;
                             layer.distribution.alpha = panFin;
                             layer.distribution.beta = tilt;
                             layer.distribution.distributionAccuracy = 100;
@@ -231,7 +231,7 @@ namespace BrilaTix
 
                             for (int i = 0; i < candidates.Count; i++)
                             {
-                                int yaw = (int)(Math.Atan2((double)candidates[i].z, (double)candidates[i].x) * 180 / (float)Math.PI);
+                                int yaw = (int)(Math.Atan2(candidates[i].z, candidates[i].x) * 180 / (float)Math.PI);
                                 int pitch = (int)(Math.Asin(candidates[i].y) * 180 / (float)Math.PI);
                                 int position = ((((1 - (pitch / 360)) * 360 + pitch) % 360) / 10) * 36 + ((((1 - (yaw / 360)) * 360 + yaw) % 360) / 10);
 
@@ -241,21 +241,21 @@ namespace BrilaTix
                                 setAfter[position] = true;
                             }
                             
-                            weigh = 0;
+                            weight = 0;
 
                             for (int i = 0; i < setAfter.Length; i++)
                             {
                                 if (setAfter[i] == true && setBefore[i] == true)
-                                    weigh++;
+                                    weight++;
                             }
 
-                            if (weigh > bestWeitgh)
+                            if (weight > bestWeight)
                             {
                                 optimalWidth = (int)width;
                                 optimalHeight = (int)height;
-                                bestWeitgh = weigh;
-                                optimalSurfType = (SURFACE_TYPE)sTyp;
-                                optimalCreType = (CREATION_TYPE)cTyp;
+                                bestWeight = weight;
+                                optimalSurfType = (SURFACE_TYPE)surfaceType;
+                                optimalCreType = (CREATION_TYPE)creationType;
                             }
                         }
                     }

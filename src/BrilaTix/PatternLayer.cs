@@ -41,7 +41,7 @@ namespace BrilaTix
             beta = (source as PatternLayer).beta;
 
             layerColor = (source as PatternLayer).layerColor;
-            layerStep = (source as PatternLayer).layerStep;; 
+            layerStep = (source as PatternLayer).layerStep;
            
             name = source.name;
             type = source.type;

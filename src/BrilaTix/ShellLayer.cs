@@ -49,7 +49,7 @@ namespace BrilaTix
             distribution = (source as ShellLayer).distribution.Clone();
 
             layerColor = (source as ShellLayer).layerColor;
-            layerStep = (source as ShellLayer).layerStep; ;
+            layerStep = (source as ShellLayer).layerStep;
 
             name = source.name;
             type = source.type;

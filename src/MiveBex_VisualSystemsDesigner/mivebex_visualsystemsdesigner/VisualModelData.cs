@@ -803,13 +803,11 @@ namespace BrilaTix.VisualCreator
 
         public bool Visible
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 return (visible != 0);
             }
 
-            [param: MarshalAs(UnmanagedType.U1)]
             set
             {
                 visible = value ? 1 : 0;
@@ -860,8 +858,7 @@ namespace BrilaTix.VisualCreator
             attr = node.Attributes["visible"];
             if(attr != null)
             {
-                bool vis = (Convert.ToInt32(attr.Value) == 1) ? true : false;
-                visible = vis ? 1 : 0;
+                visible = (Convert.ToInt32(attr.Value) == 1) ? 1 : 0;
             }
             attr = node.Attributes["dockPosition"];
             if (attr != null)
@@ -993,13 +990,11 @@ namespace BrilaTix.VisualCreator
 
         public bool Visible
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 return (visible);
             }
 
-            [param: MarshalAs(UnmanagedType.U1)]
             set
             {
                 visible = value;
@@ -1008,13 +1003,11 @@ namespace BrilaTix.VisualCreator
 
         public bool Maximized
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 return (maximized);
             }
 
-            [param: MarshalAs(UnmanagedType.U1)]
             set
             {
                 maximized = value;
@@ -1052,14 +1045,12 @@ namespace BrilaTix.VisualCreator
             attr = node.Attributes["visible"];
             if (attr != null)
             {
-                bool vis = (Convert.ToInt32(attr.Value) == 1) ? true : false;
-                visible = vis;
+                visible = Convert.ToInt32(attr.Value) == 1;
             }
             attr = node.Attributes["maximized"];
             if (attr != null)
             {
-                bool maxi = (Convert.ToInt32(attr.Value) == 1) ? true : false;
-                maximized = maxi;
+                maximized = Convert.ToInt32(attr.Value) == 1;
             }
 
         }//end LoadFromXML
