@@ -68,12 +68,11 @@ namespace BrilaTix
             if (scan != null)
             {
                 int temp;
-				int ID = scan.ID;
-                if (ID > curValue)
+                if (scan.ID > curValue)
                 {
-                    curValue = ID;
+                    curValue = scan.ID;
                 }
-                {for (int i = 0; i < scan.childrenList.Count; i++)
+                for (int i = 0; i < scan.childrenList.Count; i++)
                 {
                     Layer child = (scan.childrenList[i]) as Layer;
                     temp = GetMaxID(child, curValue);
@@ -82,7 +81,6 @@ namespace BrilaTix
                         curValue = temp;
                     }
                 }
-				}
             }
             return curValue;
         }
@@ -102,7 +100,8 @@ namespace BrilaTix
                     return layer.ID;
                 }
                 else
-                {{for (int i = 0; i < scan.childrenList.Count; i++)
+                {
+                    for (int i = 0; i < scan.childrenList.Count; i++)
                     {
                         child = (scan.childrenList[i]) as Layer;
                         counter = AddLayer_P(child, fatherID, layer);
@@ -111,7 +110,6 @@ namespace BrilaTix
                             return counter;
                         }
                     }
-					}
                     return -1;
                 }
             }
@@ -128,43 +126,43 @@ namespace BrilaTix
                     newID = GetMaxID(root, 0) + 1;
                     switch (type)
                     {
-                        case 1:
+                        case (int)COMPONENT_KIND.STAR:
                             // star layer
                             scan.childrenList.Add(new StarLayer(newID));
                             break;
-                        case 2:
+                        case (int)COMPONENT_KIND.SHELL:
                             // shell layer
                             scan.childrenList.Add(new ShellLayer(newID));
                             break;
-                        case 3:
+                        case (int)COMPONENT_KIND.DELAY:
                             // delay layer
                             scan.childrenList.Add(new DelayLayer(newID));
                             break;
-                        case 4:
+                        case (int)COMPONENT_KIND.BEHAVIOR:
                             // behavior layer
                             scan.childrenList.Add(new BehaviorLayer(newID));
                             break;
-                        case 5:
+                        case (int)COMPONENT_KIND.SOUND:
                             // sound layer
                             scan.childrenList.Add(new SoundLayer(newID));
                             break;
-                        case 6:
+                        case (int)COMPONENT_KIND.REPEAT:
 							//不重複層
                             scan.childrenList.Add(new RepeatLayer(newID));
                             break;
-                        case 7:
+                        case (int)COMPONENT_KIND.PATTERN:
 							//特定點分布層
                             scan.childrenList.Add(new PatternLayer(newID));
                             break;
-                        case 8:
+                        case (int)COMPONENT_KIND.FREEHAND_STAR:
 							//Sphere層
                             scan.childrenList.Add(new SphereLayer(newID));
                             break;
-                        case 9:
+                        case (int)COMPONENT_KIND.PLANE:
 							//Plane層
                             scan.childrenList.Add(new PlaneLayer(newID));
                             break;
-						case 10:
+						case (int)COMPONENT_KIND.MAGNET:
 							//Magnet層
                             scan.childrenList.Add(new MagnetLayer(newID));
                             break;
@@ -176,7 +174,7 @@ namespace BrilaTix
                 else
                 {
                     int counter;
-                    {for (int i = 0; i < scan.childrenList.Count; i++)
+                    for (int i = 0; i < scan.childrenList.Count; i++)
                     {
                         Layer child = (scan.childrenList[i]) as Layer;
                         counter = NewLayer_P(child, fatherID, type);
@@ -185,7 +183,6 @@ namespace BrilaTix
                             return counter;
                         }
                     }
-					}
                 }
             }
             return -1;
@@ -195,7 +192,7 @@ namespace BrilaTix
         {
             if (scan != null)
             {
-                {for (int i = 0; i < scan.childrenList.Count; i++)
+                for (int i = 0; i < scan.childrenList.Count; i++)
                 {
                     if ((scan.childrenList[i] as Layer).ID == ID)
                     {
@@ -203,8 +200,7 @@ namespace BrilaTix
                         return true;
                     }
                 }
-				}
-                {for (int i = 0; i < scan.childrenList.Count; i++)
+                for (int i = 0; i < scan.childrenList.Count; i++)
                 {
                     Layer child = (scan.childrenList[i]) as Layer;
                     if (DeleteLayer_P(child, ID) == true)
@@ -212,7 +208,6 @@ namespace BrilaTix
                         return true;
                     }
                 }
-				}
             }
             return false;
         }
@@ -227,7 +222,7 @@ namespace BrilaTix
                 }
                 else
                 {
-					{for (int i = 0; i < scan.childrenList.Count; i++)
+					for (int i = 0; i < scan.childrenList.Count; i++)
                     {
                         Layer child = (scan.childrenList[i]) as Layer;
                         Layer target = GetLayer_P(child, ID);
@@ -236,7 +231,6 @@ namespace BrilaTix
                             return target;
                         }
                     }
-					}
                 }
             }
             return null;
@@ -246,15 +240,14 @@ namespace BrilaTix
         {
             if (scan != null)
             {
-                {for (int i = 0; i < scan.childrenList.Count; i++)
+                for (int i = 0; i < scan.childrenList.Count; i++)
                 {
                     if ((scan.childrenList[i] as Layer).ID == ID)
                     {
                         return scan;
                     }
                 }
-				}
-                {for (int i = 0; i < scan.childrenList.Count; i++)
+                for (int i = 0; i < scan.childrenList.Count; i++)
                 {
                     Layer child = (scan.childrenList[i]) as Layer;
                     Layer target = GetFatherLayer_P(child, ID);
@@ -263,24 +256,21 @@ namespace BrilaTix
                         return target;
                     }
                 }
-				}
             }
             return null;
         }
 
         private void AdjustLayerID(Layer scan, ref int currentID)
         {
-			int layerID = scan.ID;
-            if (GetLayer_P(root, layerID) != null)
+            if (GetLayer_P(root, scan.ID) != null)
             {
                 scan.ID = currentID;
                 currentID = currentID + 1;
             }
-            {for (int i = 0; i < scan.childrenList.Count; i++)
+            for (int i = 0; i < scan.childrenList.Count; i++)
             {
                 AdjustLayerID(scan.childrenList[i] as Layer, ref currentID);
             }
-			}
         }
 
         private Layer RecursiveCopyLayer(Layer layer)
@@ -292,152 +282,141 @@ namespace BrilaTix
                     newLayer.ID = layer.ID;
                     newLayer.name = layer.name;
                     newLayer.type = layer.type;
-					{for (int i = 0; i < layer.childrenList.Count; i++)
+					for (int i = 0; i < layer.childrenList.Count; i++)
                     {
                         newLayer.childrenList.Add(RecursiveCopyLayer(layer.childrenList[i] as Layer));
                     }
-					}
                     return newLayer;
                     }
-                case 1:		// star layer
+                case (int)COMPONENT_KIND.STAR:		// star layer
                     {StarLayer starLayer = layer as StarLayer;
                     StarLayer newStarLayer = new StarLayer();
 					newStarLayer.ID = starLayer.ID;
 					newStarLayer.name = starLayer.name;
                     newStarLayer.type = starLayer.type;
                     newStarLayer.CopyLayer(layer);
-					{for (int i = 0; i < layer.childrenList.Count; i++)
+					for (int i = 0; i < layer.childrenList.Count; i++)
                     {
                         newStarLayer.childrenList.Add(RecursiveCopyLayer(starLayer.childrenList[i] as Layer));
                     }
-					}
                     return newStarLayer;
                     }
-                case 2:		// shell layer
+                case (int)COMPONENT_KIND.SHELL:		// shell layer
                     {ShellLayer shellLayer = layer as ShellLayer;
                     ShellLayer newShellLayer = new ShellLayer();
                     newShellLayer.ID = shellLayer.ID;
                     newShellLayer.name = shellLayer.name;
                     newShellLayer.type = shellLayer.type;
                     newShellLayer.CopyLayer(layer);
-					{for (int i = 0; i < layer.childrenList.Count; i++)
+					for (int i = 0; i < layer.childrenList.Count; i++)
                     {
                         newShellLayer.childrenList.Add(RecursiveCopyLayer(shellLayer.childrenList[i] as Layer));
                     }
-					}
                     return newShellLayer;
                     }
-                case 3:		// delay layer
+                case (int)COMPONENT_KIND.DELAY:		// delay layer
                     {DelayLayer delayLayer = layer as DelayLayer;
                     DelayLayer newDelayLayer = new DelayLayer();
                     newDelayLayer.ID = delayLayer.ID;
                     newDelayLayer.name = delayLayer.name;
                     newDelayLayer.type = delayLayer.type;
                     newDelayLayer.CopyLayer(layer);
-					{for (int i = 0; i < layer.childrenList.Count; i++)
+					for (int i = 0; i < layer.childrenList.Count; i++)
                     {
                         newDelayLayer.childrenList.Add(RecursiveCopyLayer(delayLayer.childrenList[i] as Layer));
                     }
-					}
                     return newDelayLayer;
                     }
-                case 4:		// behavior layer
+                case (int)COMPONENT_KIND.BEHAVIOR:		// behavior layer
                     {BehaviorLayer behaviorLayer = layer as BehaviorLayer;
                     BehaviorLayer newBehaviorLayer = new BehaviorLayer();
                     newBehaviorLayer.ID = behaviorLayer.ID;
                     newBehaviorLayer.name = behaviorLayer.name;
                     newBehaviorLayer.type = behaviorLayer.type;
                     newBehaviorLayer.CopyLayer(layer);
-					{for (int i = 0; i < layer.childrenList.Count; i++)
+					for (int i = 0; i < layer.childrenList.Count; i++)
                     {
                         newBehaviorLayer.childrenList.Add(RecursiveCopyLayer(behaviorLayer.childrenList[i] as Layer));
                     }
-					}
                     return newBehaviorLayer;
                     }
-                case 5:		// sound layer
+                case (int)COMPONENT_KIND.SOUND:		// sound layer
                     {SoundLayer soundLayer = layer as SoundLayer;
                     SoundLayer newSoundLayer = new SoundLayer();
                     newSoundLayer.ID = soundLayer.ID;
                     newSoundLayer.name = soundLayer.name;
                     newSoundLayer.type = soundLayer.type;
                     newSoundLayer.CopyLayer(layer);
-					{for (int i = 0; i < layer.childrenList.Count; i++)
+					for (int i = 0; i < layer.childrenList.Count; i++)
                     {
                         newSoundLayer.childrenList.Add(RecursiveCopyLayer(soundLayer.childrenList[i] as Layer));
                     }
-					}
                     return newSoundLayer;
                     }
-                case 6:		// repeat layer
+                case (int)COMPONENT_KIND.REPEAT:		// repeat layer
 					{RepeatLayer repeatLayer = layer as RepeatLayer;
                     RepeatLayer newRepeatLayer = new RepeatLayer();
                     newRepeatLayer.ID = repeatLayer.ID;
                     newRepeatLayer.name = repeatLayer.name;
                     newRepeatLayer.type = repeatLayer.type;
                     newRepeatLayer.CopyLayer(layer);
-					{for (int i = 0; i < layer.childrenList.Count; i++)
+					for (int i = 0; i < layer.childrenList.Count; i++)
                     {
                         newRepeatLayer.childrenList.Add(RecursiveCopyLayer(repeatLayer.childrenList[i] as Layer));
                     }
-					}
                     return newRepeatLayer;
                     }
-                case 7:		// pattern layer
-					{PatternLayer PatternLayer = layer as PatternLayer;
+                case (int)COMPONENT_KIND.PATTERN:		// pattern layer
+					{PatternLayer patternLayer = layer as PatternLayer;
                     PatternLayer newPatternLayer = new PatternLayer();
-                    newPatternLayer.ID = PatternLayer.ID;
-                    newPatternLayer.name = PatternLayer.name;
-                    newPatternLayer.type = PatternLayer.type;
+                    newPatternLayer.ID = patternLayer.ID;
+                    newPatternLayer.name = patternLayer.name;
+                    newPatternLayer.type = patternLayer.type;
                     newPatternLayer.CopyLayer(layer);
-					{for (int i = 0; i < layer.childrenList.Count; i++)
+					for (int i = 0; i < layer.childrenList.Count; i++)
                     {
-                        newPatternLayer.childrenList.Add(RecursiveCopyLayer(PatternLayer.childrenList[i] as Layer));
+                        newPatternLayer.childrenList.Add(RecursiveCopyLayer(patternLayer.childrenList[i] as Layer));
                     }
-					}
                     return newPatternLayer;
                     }
-                case 8:		// sphere layer
-                    {SphereLayer starLayer = layer as SphereLayer;
-                    SphereLayer newStarLayer = new SphereLayer();
-					newStarLayer.ID = starLayer.ID;
-					newStarLayer.name = starLayer.name;
-                    newStarLayer.type = starLayer.type;
-                    newStarLayer.CopyLayer(layer);
-					{for (int i = 0; i < layer.childrenList.Count; i++)
+                case (int)COMPONENT_KIND.FREEHAND_STAR:		// sphere layer
+                    {SphereLayer sphereLayer = layer as SphereLayer;
+                    SphereLayer newSphereLayer = new SphereLayer();
+					newSphereLayer.ID = sphereLayer.ID;
+					newSphereLayer.name = sphereLayer.name;
+                    newSphereLayer.type = sphereLayer.type;
+                    newSphereLayer.CopyLayer(layer);
+					for (int i = 0; i < layer.childrenList.Count; i++)
                     {
-                        newStarLayer.childrenList.Add(RecursiveCopyLayer(starLayer.childrenList[i] as Layer));
+                        newSphereLayer.childrenList.Add(RecursiveCopyLayer(sphereLayer.childrenList[i] as Layer));
                     }
-					}
-                    return newStarLayer;
+                    return newSphereLayer;
                     }
-                case 9:		// plane layer
-                    {PlaneLayer starLayer = layer as PlaneLayer;
-                    PlaneLayer newStarLayer = new PlaneLayer();
-					newStarLayer.ID = starLayer.ID;
-					newStarLayer.name = starLayer.name;
-                    newStarLayer.type = starLayer.type;
-                    newStarLayer.CopyLayer(layer);
-					{for (int i = 0; i < layer.childrenList.Count; i++)
+                case (int)COMPONENT_KIND.PLANE:		// plane layer
+                    {PlaneLayer planeLayer = layer as PlaneLayer;
+                    PlaneLayer newPlaneLayer = new PlaneLayer();
+					newPlaneLayer.ID = planeLayer.ID;
+					newPlaneLayer.name = planeLayer.name;
+                    newPlaneLayer.type = planeLayer.type;
+                    newPlaneLayer.CopyLayer(layer);
+					for (int i = 0; i < layer.childrenList.Count; i++)
                     {
-                        newStarLayer.childrenList.Add(RecursiveCopyLayer(starLayer.childrenList[i] as Layer));
+                        newPlaneLayer.childrenList.Add(RecursiveCopyLayer(planeLayer.childrenList[i] as Layer));
                     }
-					}
-                    return newStarLayer;
+                    return newPlaneLayer;
                     }
-				case 10:		// magnet layer
-                    {MagnetLayer starLayer = layer as MagnetLayer;
-                    MagnetLayer newStarLayer = new MagnetLayer();
-					newStarLayer.ID = starLayer.ID;
-					newStarLayer.name = starLayer.name;
-                    newStarLayer.type = starLayer.type;
-                    newStarLayer.CopyLayer(layer);
-					{for (int i = 0; i < layer.childrenList.Count; i++)
+				case (int)COMPONENT_KIND.MAGNET:		// magnet layer
+                    {MagnetLayer magnetLayer = layer as MagnetLayer;
+                    MagnetLayer newMagnetLayer = new MagnetLayer();
+					newMagnetLayer.ID = magnetLayer.ID;
+					newMagnetLayer.name = magnetLayer.name;
+                    newMagnetLayer.type = magnetLayer.type;
+                    newMagnetLayer.CopyLayer(layer);
+					for (int i = 0; i < layer.childrenList.Count; i++)
                     {
-                        newStarLayer.childrenList.Add(RecursiveCopyLayer(starLayer.childrenList[i] as Layer));
+                        newMagnetLayer.childrenList.Add(RecursiveCopyLayer(magnetLayer.childrenList[i] as Layer));
                     }
-					}
-                    return newStarLayer;
+                    return newMagnetLayer;
                     }
                 default:
                     return null;
@@ -450,9 +429,8 @@ namespace BrilaTix
 			this.description = "";
 			this.shellType = SHELL_TYPE.AERIAL;
 			this.baseCaliber = 100;
-			Layer temp =  new Layer();
-            this.root = temp;
-			temp.type = 0;
+			this.root = new Layer();
+			this.root.type = 0;
 			this.root.name = "root";
 			this.root.ID = 0;
 			this.informationList = new ArrayList();
@@ -614,10 +592,8 @@ namespace BrilaTix
             index = 15;
             do
             {
-                int scanIndex;
                 String scanIndexString;
-                scanIndex = index;
-                scanIndexString = "Color" + scanIndex.ToString();
+                scanIndexString = "Color" + index.ToString();
                 theStr = GetInformationValue(scanIndexString);
                 if (theStr.Length > 0 && Convert.ToInt32(theStr) != 0)
                 {
@@ -631,7 +607,7 @@ namespace BrilaTix
             int counter = 0;
             while (counter <= index)
             {
-                int scanIndex, scanIndex2;
+                int digit;
                 String scanIndexString;
                 scanIndexString = "Color" + counter.ToString();
                 theStr = GetInformationValue(scanIndexString);
@@ -645,8 +621,8 @@ namespace BrilaTix
                     String rgbStr = "";
                     for (int i = 0; i < 6; i++)
                     {
-                        scanIndex = tempValue & 15;
-                        switch (scanIndex)
+                        digit = tempValue & 15;
+                        switch (digit)
                         {
                             case  0:
                             case  1:
@@ -658,8 +634,7 @@ namespace BrilaTix
                             case  7:
                             case  8:
                             case  9:
-                                scanIndex2 = scanIndex;
-                                rgbStr = scanIndex2.ToString() + rgbStr;
+                                rgbStr = digit.ToString() + rgbStr;
                                 break;
                             case 10:
                                 rgbStr = "A" + rgbStr;
@@ -699,10 +674,8 @@ namespace BrilaTix
             index = 15;
             do
             {
-                int scanIndex;
                 String scanIndexString;
-                scanIndex = index;
-                scanIndexString = "Color" + scanIndex.ToString();
+                scanIndexString = "Color" + index.ToString();
                 theStr = GetInformationValue(scanIndexString);
                 if (theStr.Length > 0 && Convert.ToInt32(theStr) != 0)
                 {
@@ -716,10 +689,8 @@ namespace BrilaTix
             int counter = 0;
             while (counter <= index)
             {
-                int scanColorIndex;
                 String scanColorIndexString;
-                scanColorIndex = counter;
-                scanColorIndexString = "Color" + scanColorIndex.ToString();
+                scanColorIndexString = "Color" + counter.ToString();
                 theStr = GetInformationValue(scanColorIndexString);
                 if (theStr.Length > 0)
                 {
@@ -738,15 +709,11 @@ namespace BrilaTix
                 {
                     int colVal = colors[index];
                     colVal = ((colVal >> 16) & 0xff) + (colVal & 0xff) * 0x10000 + (colVal & 0xff00);
-                    int setIndex;
-                    setIndex = index;
-                    SetInformationValue("Color" + setIndex.ToString(), colVal.ToString());
+                    SetInformationValue("Color" + index.ToString(), colVal.ToString());
                 }
                 else
                 {
-                    int setIndex;
-                    setIndex = index;
-                    SetInformationValue("Color" + setIndex.ToString(), "");
+                    SetInformationValue("Color" + index.ToString(), "");
                 }
         }
 
@@ -783,28 +750,26 @@ namespace BrilaTix
         {
             switch (source.type)
             {
-                case 1:		// star layer
-                case 2:		// shell layer
-                case 8:		// Sphere Layer
-                case 9:		// Plane Layer
+                case (int)COMPONENT_KIND.STAR:		// star layer
+                case (int)COMPONENT_KIND.SHELL:		// shell layer
+                case (int)COMPONENT_KIND.FREEHAND_STAR:		// Sphere Layer
+                case (int)COMPONENT_KIND.PLANE:		// Plane Layer
                     layers.Add(source);
                     break;
             }
-            {for (int i = 0; i < source.childrenList.Count; i++)
+            for (int i = 0; i < source.childrenList.Count; i++)
             {
                 GetVisibleLayers(source.childrenList[i] as Layer, layers);
             }
-			}
         }
 
         public List<Layer> GetMainVisibleLayers()
         {
             List<Layer> layers = new List<Layer>();
-			{for (int i = 0; i < this.root.childrenList.Count; i++)
+			for (int i = 0; i < this.root.childrenList.Count; i++)
             {
                 GetVisibleLayers(root.childrenList[i] as Layer, layers);
             }
-			}
             return layers;
         }
         

@@ -69,14 +69,14 @@ namespace BrilaTix
 
         public override bool CheckDot(float mx, float my, float mz, float radius)
         {
-            mx = (float)((double)planeSizeWidth * mx);
-            my = (float)((double)planeSizeHeight * my);
+            mx = planeSizeWidth * mx;
+            my = planeSizeHeight * my;
 
             for (var i = 0; i < particles.Count; i++)
             {
                 float x, y;
-                x = (float)((double)particles[i].x * planeSizeWidth);
-                y = (float)((double)particles[i].y * planeSizeHeight);
+                x = particles[i].x * planeSizeWidth;
+                y = particles[i].y * planeSizeHeight;
 
                 double dx = x - mx;
                 double dy = y - my;
@@ -92,14 +92,14 @@ namespace BrilaTix
 
         public override int GetDotIndex(float mx, float my, float mz, float radius)
         {
-            mx = (float)((double)planeSizeWidth * mx);
-            my = (float)((double)planeSizeHeight * my);
+            mx = planeSizeWidth * mx;
+            my = planeSizeHeight * my;
 
             for (var i = 0; i < particles.Count; i++)
             {
                 float x, y;
-                x = (float)((double)particles[i].x * planeSizeWidth);
-                y = (float)((double)particles[i].y * planeSizeHeight);
+                x = particles[i].x * planeSizeWidth;
+                y = particles[i].y * planeSizeHeight;
 
                 double dx = x - mx;
                 double dy = y - my;

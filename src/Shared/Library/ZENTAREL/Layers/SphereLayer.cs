@@ -127,12 +127,12 @@ namespace BrilaTix
             name = "Freehand Star";
             distribution.alpha = 0;
             distribution.beta = 90;
-            distribution.creationType = 1;
+            distribution.creationType = (int)CREATION_TYPE.AROUND_CENTER;
             distribution.distributionAccuracy = 100;
             distribution.height = 180;
             distribution.opening = 100;
             distribution.openingVariation = 0;
-            distribution.surfaceType = 1;
+            distribution.surfaceType = (int)SURFACE_TYPE.CIRCLE;
             distribution.width = 360;
 
             particles.Clear();
