@@ -202,9 +202,9 @@ namespace BrilaTix.VisualCreator {
 				XmlNode						xmlScanBeams;
 				XmlNodeList					xmlScanBeamsList;
 				XmlNode						xmlScanEffects;
-				XmlNodeList					xmlScanEffectsA;
+				XmlNodeList					xmlEffectAttrs;
 				XmlNodeList					xmlScanEffectsList;
-				XmlNode						xmlScanEffectsAngles;
+				XmlNode						xmlScanEffectAttr;
 				
 				xmlCues = xmlScan.SelectNodes("Cue");
 				for (int c=0;c < xmlCues.Count;c++) {
@@ -310,12 +310,12 @@ namespace BrilaTix.VisualCreator {
 							effect.AddAngles(pa,ti);
 						}
 						// Additional fields
-						xmlScanEffectsA = xmlScanEffects.SelectNodes("ZENTARELEffectAttr");
-						for (int i=0;i < xmlScanEffectsA.Count;i++) {
-							xmlScanEffectsAngles = xmlScanEffectsA[i];
-							for (int j=0;j < xmlScanEffectsAngles.Attributes.Count;j++) {
-								string name = xmlScanEffectsAngles.Attributes[j].Name;
-								string value = xmlScanEffectsAngles.Attributes[j].Value;
+						xmlEffectAttrs = xmlScanEffects.SelectNodes("ZENTARELEffectAttr");
+						for (int i=0;i < xmlEffectAttrs.Count;i++) {
+							xmlScanEffectAttr = xmlEffectAttrs[i];
+							for (int j=0;j < xmlScanEffectAttr.Attributes.Count;j++) {
+								string name = xmlScanEffectAttr.Attributes[j].Name;
+								string value = xmlScanEffectAttr.Attributes[j].Value;
 								effect.AdditionalFields[name] = value;
 							}
 						}
@@ -329,10 +329,8 @@ namespace BrilaTix.VisualCreator {
 					cue.CameraRY = General.ToFloat(GetAttributeValue(xmlScan, "cameraRY"));
 					cue.CameraRZ = General.ToFloat(GetAttributeValue(xmlScan, "cameraRZ"));
 					cue.CameraTransitionTime = System.Convert.ToInt32(GetAttributeValue(xmlScan, "cameraTransitionTime"));
-					bool cset = (System.Convert.ToInt32(GetAttributeValue(xmlScan, "cameraSet")) == 1);
-					cue.CameraSet = cset;
-					bool ns = (System.Convert.ToInt32(GetAttributeValue(xmlScan, "newScene")) == 1);
-					cue.NewScene = ns;
+					cue.CameraSet = (System.Convert.ToInt32(GetAttributeValue(xmlScan, "cameraSet")) == 1);
+					cue.NewScene = (System.Convert.ToInt32(GetAttributeValue(xmlScan, "newScene")) == 1);
 					cue.NewSceneName = GetAttributeValue(xmlScan, "newSceneName");
 					// Additional fields
 					XmlNodeList xmlCueAttrs = xmlScan.SelectNodes("ZENTARELCueAttr");
@@ -465,8 +463,6 @@ namespace BrilaTix.VisualCreator {
 
 		private void WriteScript(StreamWriter writer) {
 
-			bool True = true;
-
 			writer.Flush();
 
 			XmlTextWriter xmlWriter = new XmlTextWriter(writer.BaseStream,System.Text.Encoding.ASCII);
@@ -493,9 +489,9 @@ namespace BrilaTix.VisualCreator {
 				xmlWriter.WriteAttributeString("cameraRZ", cue.CameraRZ.ToString(nfi));
 				xmlWriter.WriteAttributeString("cameraTransitionTime", cue.CameraTransitionTime.ToString());
 				string tmp;
-				if (cue.CameraSet == True) tmp = "1"; else tmp = "0";
+				if (cue.CameraSet) tmp = "1"; else tmp = "0";
 				xmlWriter.WriteAttributeString("cameraSet", tmp);
-				if (cue.NewScene == True) tmp = "1"; else tmp = "0";
+				if (cue.NewScene) tmp = "1"; else tmp = "0";
 				xmlWriter.WriteAttributeString("newScene", tmp);
 				xmlWriter.WriteAttributeString("newSceneName", cue.NewSceneName);
 
@@ -737,8 +733,6 @@ namespace BrilaTix.VisualCreator {
 		/// </summary>
 		/// <param name="filename">the filename</param>
 		public void Load(string filename) {
-			System.Globalization.NumberFormatInfo nfi = new System.Globalization.NumberFormatInfo();
-			nfi.CurrencyDecimalSeparator = ".";
 			XmlDocument			doc = new XmlDocument();
 
 			doc.XmlResolver = null;

@@ -1,8 +1,7 @@
 // Stand-in for the MiveBex native engine: the fireworks objects (particle library, particle
 // engine, shell library, firing site) that BrilaTix reaches through pointers. It keeps what the
 // BrilaTix code hands it and answers the code's calls; it simulates and renders nothing.
-// Names sit at the byte offsets the code reads them from (8 for particles and behaviors,
-// 12 for sprays), behind a reserved header.
+// Each named object starts with its name.
 using IntPtr = System.IntPtr;
 using System.Runtime.InteropServices;
 using MiveBex_Framework.Collections;
@@ -22,9 +21,8 @@ namespace MiveBex_Fireworks.Particles
         public PointerArray particles;
     }
 
-    public unsafe struct Particle
+    public struct Particle
     {
-        public fixed byte header[8];
         public String name;
         public String sprayName;
         public String polygonContainerName;
@@ -32,9 +30,8 @@ namespace MiveBex_Fireworks.Particles
         public float polygonContainerResizeFactor;
     }
 
-    public unsafe struct Spray
+    public struct Spray
     {
-        public fixed byte header[12];
         public String name;
         public PointerArray nodes;
     }
@@ -46,9 +43,8 @@ namespace MiveBex_Fireworks.Particles
         public int customSize;
     }
 
-    public unsafe struct Behavior
+    public struct Behavior
     {
-        public fixed byte header[8];
         public String name;
         public PointerArray information;
     }

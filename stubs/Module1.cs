@@ -67,11 +67,11 @@ public static unsafe class Module1
         array->capacity = 0;
     }
 
-    private static void* Find(PointerArray* array, String* name, int nameOffset)
+    private static void* Find(PointerArray* array, String* name)
     {
         for (int i = 0; i < array->count; i++)
         {
-            String* itemName = (String*)((byte*)array->items[i] + nameOffset);
+            String* itemName = (String*)array->items[i];
             int c = 0;
             if (itemName->length != name->length)
                 continue;
@@ -254,7 +254,7 @@ public static unsafe class Module1
 
     public static Spray* _ParticleLibrary_FindSpray(ParticleLibrary* library, String* name)
     {
-        return (Spray*)Find(&library->sprays, name, 12);
+        return (Spray*)Find(&library->sprays, name);
     }
 
     public static SprayNode* _Spray_AddNode(Spray* spray)
@@ -278,7 +278,7 @@ public static unsafe class Module1
 
     public static PolygonContainer* _ParticleLibrary_FindPolygonContainer(ParticleLibrary* library, String* name)
     {
-        return (PolygonContainer*)Find(&library->polygonContainers, name, 0);
+        return (PolygonContainer*)Find(&library->polygonContainers, name);
     }
 
     public static ParticleVertex* _PolygonContainer_AddVertex(PolygonContainer* container)
@@ -300,7 +300,7 @@ public static unsafe class Module1
 
     public static ParticleAppearanceContainer* _ParticleLibrary_FindAppearanceContainer(ParticleLibrary* library, String* name)
     {
-        return (ParticleAppearanceContainer*)Find(&library->appearanceContainers, name, 0);
+        return (ParticleAppearanceContainer*)Find(&library->appearanceContainers, name);
     }
 
     public static void _ParticleAppearanceContainer_AddAppearance(ParticleAppearanceContainer* container, String* name, int bitmapID, float size)
@@ -320,7 +320,7 @@ public static unsafe class Module1
 
     public static Particle* _ParticleLibrary_FindParticle(ParticleLibrary* library, String* name)
     {
-        return (Particle*)Find(&library->particles, name, 8);
+        return (Particle*)Find(&library->particles, name);
     }
 
     public static ParticleManager* _ParticleManager_New()

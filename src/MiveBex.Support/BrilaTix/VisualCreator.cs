@@ -36,17 +36,15 @@ namespace BrilaTix.VisualCreator
         {
             get
             {
-                int [] xSamples = samples;
-                if (xSamples != null && idx >= 0 && idx < xSamples.Length)
-                    return xSamples[idx];
+                if (samples != null && idx >= 0 && idx < samples.Length)
+                    return samples[idx];
                 else
                     return 0;
             }
             set
             {
-                int[] xSamples = samples;
-                if (xSamples != null && idx >= 0 && idx < xSamples.Length)
-                    xSamples[idx] = value;
+                if (samples != null && idx >= 0 && idx < samples.Length)
+                    samples[idx] = value;
             }
         }
 
@@ -54,9 +52,8 @@ namespace BrilaTix.VisualCreator
         {
             get
             { 
-                int [] xSamples = samples;
-                if (xSamples != null)
-                    return xSamples.Length;
+                if (samples != null)
+                    return samples.Length;
                 else
                     return 0;
             }
@@ -82,9 +79,8 @@ namespace BrilaTix.VisualCreator
         {
             get
             {
-                int [] xSamples = samples;
-                if (xSamples != null)
-                    return (int) ((((long)xSamples.Length / (long)channelCount) * 1000) / (long)frequency);
+                if (samples != null)
+                    return (int) ((((long)samples.Length / (long)channelCount) * 1000) / (long)frequency);
                 else
                     return 0;
             }
@@ -96,12 +92,11 @@ namespace BrilaTix.VisualCreator
 
             int i;
             int val;
-            int[] xSamples = samples;
-            int len = xSamples.Length;
+            int len = samples.Length;
 
             for (i = 0; i < len; ++i)
             {
-                val = xSamples[i];
+                val = samples[i];
 
                 if (val < 0)
                 {
@@ -181,9 +176,8 @@ namespace BrilaTix.VisualCreator
 
         public VisualScriptCueEffect()
         {
-            string emptyString = "";
-            effectName = emptyString;
-            positionName = emptyString;
+            effectName = "";
+            positionName = "";
             caliber = 0;
             height = 0;
             duration = 0;
@@ -192,11 +186,10 @@ namespace BrilaTix.VisualCreator
             // effect, each angle table refer to a different pyro state.
             // Currently, the same angle table is stored under every effect.
             angles = new System.Collections.Generic.List<VisualScriptCueEffectAngles>();
-            emptyString = "";
-            colorString = emptyString;
+            colorString = "";
             
-            effectDescription = emptyString;
-            effectRef = emptyString;
+            effectDescription = "";
+            effectRef = "";
             additionalFields = new System.Collections.Hashtable();
         }
 
@@ -278,8 +271,7 @@ namespace BrilaTix.VisualCreator
             newEffect.effectDescription = effectDescription;
             newEffect.effectRef = effectRef;
 
-            int i = 0;
-            for (; i < this.angles.Count; ++i)
+            for (int i = 0; i < this.angles.Count; ++i)
             {
                 newEffect.angles.Add(
                     new VisualScriptCueEffectAngles(
@@ -314,8 +306,7 @@ namespace BrilaTix.VisualCreator
 
             this.angles.Clear();
 
-            int i = 0;
-            for (; i < cue.angles.Count; ++i)
+            for (int i = 0; i < cue.angles.Count; ++i)
             {
                 this.angles.Add(
                     new VisualScriptCueEffectAngles(

@@ -48,13 +48,11 @@ namespace BrilaTix
             return;
         }
         public EffectLibrary() {
-            string empty = "";
-
-            path = empty;
-            name = empty;
-            author = empty;
-            description = empty;
-            password = empty;
+            path = "";
+            name = "";
+            author = "";
+            description = "";
+            password = "";
 
             shellLibrary = new ShellLibrary();
             patternLibrary = new PatternLibrary();

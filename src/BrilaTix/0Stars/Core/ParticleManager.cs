@@ -116,7 +116,7 @@ namespace BrilaTix
         {
             MiveBex_Framework.Collections.String* pgString = Module1.PGString_New();
             MiveBex_Fireworks.Particles.Particle* part = Module1._ParticleLibrary_GetParticle((MiveBex_Fireworks.Particles.ParticleLibrary*)library, index);
-            Module1.PGString_Copy(pgString, (MiveBex_Framework.Collections.String*)((byte*)part+8));
+            Module1.PGString_Copy(pgString, &part->name);
 
             string name = General.PGString_To_NETString(pgString);
             Module1.PGString_Delete(pgString);
@@ -127,7 +127,7 @@ namespace BrilaTix
         {
             MiveBex_Framework.Collections.String* pgString = Module1.PGString_New();
             MiveBex_Fireworks.Particles.Spray* spray = Module1._ParticleLibrary_GetSpray((MiveBex_Fireworks.Particles.ParticleLibrary*)library, index);
-            Module1.PGString_Copy(pgString, (MiveBex_Framework.Collections.String*)((byte*)spray + 12));
+            Module1.PGString_Copy(pgString, &spray->name);
 
             string name = General.PGString_To_NETString(pgString);
             Module1.PGString_Delete(pgString);
@@ -138,7 +138,7 @@ namespace BrilaTix
         {
             MiveBex_Framework.Collections.String* pgString = Module1.PGString_New();
             MiveBex_Fireworks.Particles.Behavior* behavior = Module1._ParticleLibrary_GetBehavior((MiveBex_Fireworks.Particles.ParticleLibrary*)library, index);
-            Module1.PGString_Copy(pgString, (MiveBex_Framework.Collections.String*)((byte*)behavior+8));
+            Module1.PGString_Copy(pgString, &behavior->name);
 
             string name = General.PGString_To_NETString(pgString);
             Module1.PGString_Delete(pgString);
@@ -220,8 +220,7 @@ namespace BrilaTix
             Bitmap b = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
             Graphics g = Graphics.FromImage(b);
 
-            Color color = Color.Black;
-            g.Clear(color);
+            g.Clear(Color.Black);
 
             return b;
             

@@ -245,11 +245,9 @@ namespace BrilaTix.Sites
 
         public ObjectHierarchyNode()
         {
-            string empty = "";
-
-            nodeName = empty;
-            objectName = empty;
-            sourceFilename = empty;
+            nodeName = "";
+            objectName = "";
+            sourceFilename = "";
             vectorialBase = new VectorialBase();
             originalVectorialBase = new VectorialBase();
             childArray = new System.Collections.ArrayList();
