@@ -69,7 +69,7 @@ namespace BrilaTix
         {
             System.IO.FileInfo file = new System.IO.FileInfo(filename);
 
-            return (((int)file.Attributes >> 4) & 1) == 1;
+            return (file.Attributes & System.IO.FileAttributes.Directory) == System.IO.FileAttributes.Directory;
         }
 
         public static string GetPath(string pathname)

@@ -263,15 +263,15 @@ namespace BrilaTix.ParticleEngine
         //###################################################################
         public unsafe void MoveCamera(float dx, float dy, float dz)
         {
-            cameraPos->x = cameraPos->x + dx;
-            cameraPos->y = cameraPos->y + dy;
+            cameraPos->x += dx;
+            cameraPos->y += dy;
             cameraPos->z += dz;
         }
 
         public unsafe void RotateCamera(float rx, float ry, float rz)
         {
-            cameraRot->x = cameraRot->x + rx;
-            cameraRot->y = cameraRot->y + ry;
+            cameraRot->x += rx;
+            cameraRot->y += ry;
             cameraRot->z += rz;
         }
         //###################################################################
