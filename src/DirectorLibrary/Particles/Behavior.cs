@@ -212,25 +212,25 @@ namespace BrilaTix.Particles
 			int b;
 			for(b = 0; b < stringList.Count - 1; b++)
 			{
-				string accessb = stringList[b] as string;
-				if(accessb.StartsWith("["))
+				string lowest = stringList[b] as string;
+				if(lowest.StartsWith("["))
 				{
-					int offsetb = accessb.IndexOf("]");
-					int indexb = Convert.ToInt32(accessb.Substring(1, offsetb - 1));
+					int closing = lowest.IndexOf("]");
+					int lowestIndex = Convert.ToInt32(lowest.Substring(1, closing - 1));
 					for(int c = b + 1; c < stringList.Count; c++)
 					{
 						string cur = stringList[c] as string;
 
 						if(cur.StartsWith("["))
 						{
-							offsetb = cur.IndexOf("]");
-							int auxb = Convert.ToInt32(cur.Substring(1, offsetb - 1));
-							if (auxb < indexb)
+							closing = cur.IndexOf("]");
+							int curIndex = Convert.ToInt32(cur.Substring(1, closing - 1));
+							if (curIndex < lowestIndex)
 							{
 								stringList[b] = cur;
-								stringList[c] = accessb;
-								accessb = cur;
-								indexb = auxb;
+								stringList[c] = lowest;
+								lowest = cur;
+								lowestIndex = curIndex;
 							}
 						}
 
