@@ -74,9 +74,11 @@ namespace BrilaTix
             conn.ConnectionString = connectionString;
             conn.Open();
 
-            OpenFromConnection(conn, commandToExecute);
-
-            conn.Close();
+            try {
+                OpenFromConnection(conn, commandToExecute);
+            } finally {
+                conn.Close();
+            }
         }
 
         /// <summary>

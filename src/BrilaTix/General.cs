@@ -106,6 +106,7 @@ namespace BrilaTix
 
             g.DrawIcon(icon, 0, 0);
             g.Flush(System.Drawing.Drawing2D.FlushIntention.Sync);
+            g.Dispose();
 
             return bitmap;
         }

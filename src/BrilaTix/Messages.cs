@@ -43,7 +43,9 @@ namespace BrilaTix
             form.PerformLayout();
 
             int width;
-            System.Drawing.SizeF TextSize = form.CreateGraphics().MeasureString(msg, form.Font);
+            System.Drawing.SizeF TextSize;
+            using (System.Drawing.Graphics g = form.CreateGraphics())
+                TextSize = g.MeasureString(msg, form.Font);
             width = (int)TextSize.Width;
             form.ClientSize = new System.Drawing.Size(width + 100, form.ClientSize.Height);
 
@@ -92,7 +94,9 @@ namespace BrilaTix
             form.PerformLayout();
 
             int width;
-            System.Drawing.SizeF TextSize = form.CreateGraphics().MeasureString(msg, form.Font);
+            System.Drawing.SizeF TextSize;
+            using (System.Drawing.Graphics g = form.CreateGraphics())
+                TextSize = g.MeasureString(msg, form.Font);
             width = (int)TextSize.Width;
             form.ClientSize = new System.Drawing.Size(width + 100, form.ClientSize.Height);
 

@@ -221,6 +221,7 @@ namespace BrilaTix
             Graphics g = Graphics.FromImage(b);
 
             g.Clear(Color.Black);
+            g.Dispose();
 
             return b;
             

@@ -53,6 +53,7 @@ namespace BrilaTix
 
             name = source.name;
             type = source.type;
+            precomputedDots = null;
         }
 
         public override float GetSphereSize()

@@ -87,6 +87,7 @@ namespace BrilaTix
             layerColor = ((SphereLayer)source).layerColor;
             name = source.name;
             type = source.type;
+            precomputedDots = null;
         }
 
         public override List<StarLayerDot> GetDots()

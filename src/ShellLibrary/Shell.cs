@@ -94,7 +94,7 @@ namespace BrilaTix
                 if (scan.ID == fatherID)
                 {
                     layer = RecursiveCopyLayer(layer);
-                    int curValue = GetMaxID(root, 0) + 1;
+                    int curValue = Math.Max(GetMaxID(root, 0), GetMaxID(layer, 0)) + 1;
                     AdjustLayerID(layer, ref curValue);
                     scan.childrenList.Add(layer);
                     return layer.ID;
@@ -484,7 +484,7 @@ namespace BrilaTix
             if (sourceLayer != null && fatherLayer != null)
             {
                 Layer destLayer = GetLayer_P(root, destID);
-                if (destLayer != null)
+                if (destLayer != null && GetLayer_P(sourceLayer, destID) == null)
                 {
                     destLayer.childrenList.Add(sourceLayer);
                     fatherLayer.childrenList.Remove(sourceLayer);
@@ -743,7 +743,7 @@ namespace BrilaTix
         public Layer CopyLayer(int id)
         {
             Layer layer = GetLayer_P(this.root, id);
-            return RecursiveCopyLayer(layer);
+            return layer != null ? RecursiveCopyLayer(layer) : null;
         }
 
         public void GetVisibleLayers(Layer source, List<Layer> layers)

@@ -29,6 +29,8 @@ namespace BrilaTix.Tests
             Waveform empty = new Waveform();
             Assert.Equal(0, empty.WaveformLength);
             Assert.Equal(0, empty.WaveformDuration);
+            empty.ComputeMaxAbsoluteValue();
+            Assert.Equal(0, empty.MaxAbsoluteValue);
         }
 
         [Fact]

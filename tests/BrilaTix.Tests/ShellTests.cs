@@ -47,6 +47,12 @@ namespace BrilaTix.Tests
             Assert.Equal(4, (layer.childrenList[0] as Layer).ID);
             Assert.Equal(30, (shell.GetLayer(first) as ShellLayer).effectCount);
             Assert.Equal(-1, shell.AddLayer(42, copy));
+            Assert.Null(shell.CopyLayer(42));
+
+            Layer tree = new StarLayer(5);
+            tree.childrenList.Add(new StarLayer(1));
+            Assert.Equal(5, shell.AddLayer(0, tree));
+            Assert.Equal(6, (shell.GetLayer(5).childrenList[0] as Layer).ID);
         }
 
         [Fact]
@@ -62,11 +68,16 @@ namespace BrilaTix.Tests
             Assert.True(shell.MoveLayer(c, b));
             Assert.Same(shell.GetLayer(b), shell.GetFatherLayer(c));
             Assert.Empty(shell.GetLayer(a).childrenList);
+            Assert.False(shell.MoveLayer(b, b));
+            Assert.False(shell.MoveLayer(b, c));
+            Assert.Same(shell.GetLayer(b), shell.GetFatherLayer(c));
 
             StarLayer source = new StarLayer();
             source.particleCount = 99;
+            shell.GetLayer(a).GetDots();
             Assert.True(shell.SetLayer(a, source));
             Assert.Equal(99, (shell.GetLayer(a) as StarLayer).particleCount);
+            Assert.Equal(99, shell.GetLayer(a).GetDots().Count);
             Assert.False(shell.SetLayer(c, source));
             Assert.False(shell.SetLayer(42, source));
 
@@ -211,6 +222,8 @@ namespace BrilaTix.Tests
             shellLayer.SplitDistribution(DISTRIBUTION_SPLIT_TYPE.VERTICAL, left, right);
             Assert.Equal(12, left.effectCount + right.effectCount);
             Assert.All(shellLayer.GetDots(), d => Assert.Equal(1f, d.size));
+            shellLayer.CopyLayer(left);
+            Assert.Equal(left.effectCount, shellLayer.GetDots().Count);
 
             RepeatLayer repeat = new RepeatLayer();
             Assert.False(repeat.CanSplit(DISTRIBUTION_SPLIT_TYPE.HORIZONTAL));
@@ -286,6 +299,9 @@ namespace BrilaTix.Tests
             SphereLayer back = new SphereLayer();
             sphere.SplitSphereLayer(DISTRIBUTION_SPLIT_TYPE.DEPTH, front, back);
             Assert.Same(side, back.particles[0]);
+            Assert.Single(up.GetDots());
+            up.CopyLayer(sphere);
+            Assert.Equal(2, up.GetDots().Count);
 
             PlaneLayer plane = new PlaneLayer();
             LayerParticle dot = new LayerParticle();

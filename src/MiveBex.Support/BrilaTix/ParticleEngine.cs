@@ -50,6 +50,17 @@ namespace BrilaTix.ParticleEngine
             count = 1024;
             AllocateArrays();
         }
+
+        unsafe ~ParticleDescriptor()
+        {
+            Module1.delete(x);
+            Module1.delete(y);
+            Module1.delete(z);
+            Module1.delete(size);
+            Module1.delete(currentAngle);
+            Module1.delete(color);
+            Module1.delete(active);
+        }
         #endregion constructor
     }
 

@@ -92,7 +92,7 @@ namespace BrilaTix.VisualCreator
 
             int i;
             int val;
-            int len = samples.Length;
+            int len = samples != null ? samples.Length : 0;
 
             for (i = 0; i < len; ++i)
             {
